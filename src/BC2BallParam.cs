@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Rigidbody settings for a BC2 ball, kept in the inspector for applying to a ball.
+/// </summary>
+public class BC2BallParam : MonoBehaviour {
+
+	public float mass;
+	public float drag;
+	public float angularDrag;
+	public RigidbodyInterpolation interpolation;
+	public CollisionDetectionMode collisionDetection;
+	public PhysicMaterial physicMaterial;
+}
