@@ -204,7 +204,7 @@ public class AIPlayer : Player
         float limitAngleOffset = 30.0f;
         
         // Keeps the random angle 30 degrees inside both limits of the ball's allowed range.
-        float angleValue = Random.Range(bocciaBall.minAngleRotation + limitAngleOffset, bocciaBall.maxAngleRotation - limitAngleOffset);
+        float angleValue = Random.Range(throwingBall.minAngleRotation + limitAngleOffset, throwingBall.maxAngleRotation - limitAngleOffset);
         angleRotation = Quaternion.Euler(directionAngleRotation.eulerAngles.x, directionAngleRotation.eulerAngles.y, angleValue);
     }
    
@@ -364,7 +364,7 @@ public class AIPlayer : Player
                     if (hasToThrowWhiteBall)
                     {
                         //Depende del modo de juego
-                        if (gameCtrl.throwModeSelected == GameController.ThrowMode.BC2)
+                        if (gameCtrl.throwModeSelected == Parameters.ThrowMode.BC2)
                         {
                             state = PlayerState.SELECTING_BALL_DIRECTION;
                             throwingBall.enabled = true;
@@ -520,7 +520,7 @@ public class AIPlayer : Player
                         throwingBall.SetPhysics(gameCtrl.gameUI.GetSelectedBall());
                     }
                     //Depende del modo de juego
-                    if (gameCtrl.throwModeSelected == GameController.ThrowMode.BC2)
+                    if (gameCtrl.throwModeSelected == Parameters.ThrowMode.BC2)
                     {
                         state = PlayerState.SELECTING_BALL_DIRECTION;
                         throwingBall.enabled = true;

@@ -143,11 +143,11 @@ public class HumanPlayer : Player {
 		gameCtrl.gameUI.ballSelectionUI.SetActive (false);
 		gameCtrl.gameUI.ResetSelectedBall ();
 		gameCtrl.gameUI.ResetRenounceSelection ();
-		// The white ball skips ball-type choice in non-BC1 modes. BigButton1Preshed then advances
+		// The white ball skips ball-type choice in BC2 mode. BigButton1Preshed then advances
 		// from the state set just above.
 		if (throwingBall.isWhiteBall)
         {
-			if(gameCtrl.parameters.throwModeSelected == Parameters.ThrowMode.BC1){
+			if(gameCtrl.parameters.throwModeSelected == Parameters.ThrowMode.BC2){
 	            state = PlayerState.SELECTING_BALL;
 			}
 			else{
@@ -243,7 +243,7 @@ public class HumanPlayer : Player {
 				case PlayerState.SELECTING_BALL:
 					if (!hasToThrowWhiteBall) {
 	                    BocciaBall.BallType auxTypeSelected = gameCtrl.gameUI.GetSelectedBall();
-	                    if (auxTypeSelected == BocciaBall.BallType.NONE)
+	                    if (auxTypeSelected == BocciaBall.BallType.BC2)
 	                    {
 	                        //El jugador quiere renunciar a las nulas
 	                        if (gameCtrl.parameters.renounceSelection)

@@ -285,7 +285,7 @@ public class MainMenu : MonoBehaviour {
         }
 
         // White balls default to medium until a player picks otherwise.
-        parameters.whiteBallType1 = parameters.whiteBallType2 = BocciaBall.BallType.MEDIA;
+        parameters.whiteBallType1 = parameters.whiteBallType2 = BocciaBall.BallType.MEDIUM;
 
         // When an older AudioController survives from a previous scene, the newer one at index 1
         // takes its place and adopts the saved sound and music state before the old one is
@@ -1105,8 +1105,8 @@ public class MainMenu : MonoBehaviour {
             // matching the localised strings exactly; any label that is neither the hard nor the
             // medium text counts as soft.
             bts[i] = (selectBallButtons[i + 2].GetComponentInChildren<Text>().text == languageManager.GetTextValue("Loc.DuraText") ? 
-                BocciaBall.BallType.DURA : (selectBallButtons[i + 2].GetComponentInChildren<Text>().text == languageManager.GetTextValue("Loc.MediaText") ? 
-                    BocciaBall.BallType.MEDIA : BocciaBall.BallType.BLANDA));
+                BocciaBall.BallType.HARD : (selectBallButtons[i + 2].GetComponentInChildren<Text>().text == languageManager.GetTextValue("Loc.MediaText") ? 
+                    BocciaBall.BallType.MEDIUM : BocciaBall.BallType.SOFT));
         }
 
         if (forPlayer1)
@@ -1117,16 +1117,16 @@ public class MainMenu : MonoBehaviour {
             parameters.ballsPlayer2 = bts;
             parameters.whiteBallType1 = parameters.whiteBallType2 =
                 (selectBallButtons[1].GetComponentInChildren<Text>().text == languageManager.GetTextValue("Loc.DuraText") ? 
-                BocciaBall.BallType.DURA : (selectBallButtons[1].GetComponentInChildren<Text>().text == languageManager.GetTextValue("Loc.MediaText") ?
-                BocciaBall.BallType.MEDIA : BocciaBall.BallType.BLANDA));
+                BocciaBall.BallType.HARD : (selectBallButtons[1].GetComponentInChildren<Text>().text == languageManager.GetTextValue("Loc.MediaText") ?
+                BocciaBall.BallType.MEDIUM : BocciaBall.BallType.SOFT));
         }
         else
         {
             parameters.ballsPlayer2 = bts;
             parameters.whiteBallType2 =
                 (selectBallButtons[1].GetComponentInChildren<Text>().text == languageManager.GetTextValue("Loc.DuraText") ? 
-                BocciaBall.BallType.DURA : (selectBallButtons[1].GetComponentInChildren<Text>().text == languageManager.GetTextValue("Loc.MediaText") ? 
-                BocciaBall.BallType.MEDIA : BocciaBall.BallType.BLANDA));
+                BocciaBall.BallType.HARD : (selectBallButtons[1].GetComponentInChildren<Text>().text == languageManager.GetTextValue("Loc.MediaText") ? 
+                BocciaBall.BallType.MEDIUM : BocciaBall.BallType.SOFT));
         }
         // Labels are reset after reading, so the second player in a dual match starts from medium
         // on every ball.

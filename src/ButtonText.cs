@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// Boton de ajustes que pasa a la siguiente opcion de texts en cada pulsacion
+public class ButtonText : MonoBehaviour {
+	public Text text;
+	public string[] texts;
+	// Las opciones son claves de SmartLocalization (p. ej. Loc.RenounceNo, Loc.RenounceYes)
+	public bool localized;
+
+	private int selected = 0;
+
+	public void ChangeText () {
+		selected = (selected + 1) % texts.Length;
+		text.text = localized ? SmartLocalization.LanguageManager.Instance.GetTextValue (texts[selected]) : texts[selected];
+	}
+
+	public int getSelectedText () {
+		return selected;
+	}
+}
