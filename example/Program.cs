@@ -12,6 +12,10 @@ public static class Program {
 
 	public static void Main(string[] args) {
 		Scenes.Register();
+		if (args.Length > 0 && args[0] == "precalc") {
+			Precalc(args.Length > 1 ? args[1] : "src");
+			return;
+		}
 		Show();
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		Thread reader = new Thread(() => {
@@ -32,6 +36,18 @@ public static class Program {
 			frames++;
 			long wait = (long)(frames * Time.deltaTime * 1000) - clock.ElapsedMilliseconds;
 			if (wait > 0) Thread.Sleep((int)wait);
+		}
+	}
+
+	// Runs the launch-precalculation scene for the three ball types, as fast as it goes, and
+	// writes their tables under dataDir/Resources/LaunchTables.
+	public static void Precalc(string dataDir) {
+		Application.dataPath = dataDir;
+		foreach (BocciaBallCalc.BallType type in new[] { BocciaBallCalc.BallType.HARD, BocciaBallCalc.BallType.MEDIUM, BocciaBallCalc.BallType.SOFT }) {
+			Scenes.precalcType = type;
+			Host.LoadLevel("LaunchPreCalculate");
+			LaunchPreCalculate lpc = GameObject.Find("LaunchPreCalculate").GetComponent<LaunchPreCalculate>();
+			while (lpc.enabled) Host.Frame();
 		}
 	}
 

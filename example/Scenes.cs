@@ -11,11 +11,15 @@ public static class Scenes {
 	public static void Register() {
 		Host.RegisterScene("MenuTest", BuildMenu);
 		Host.RegisterScene("GameScene", BuildGame);
+		Host.RegisterScene("LaunchPreCalculate", BuildPrecalc);
 	}
 
 	static GameObject New(string name, Transform parent, params System.Type[] types) {
 		GameObject go = new GameObject(name, types);
-		if (parent != null) go.transform.SetParent(parent);
+		if (parent != null) {
+			go.transform.SetParent(parent);
+			go.transform.localPosition = Vector3.zero;
+		}
 		return go;
 	}
 
@@ -290,6 +294,7 @@ public static class Scenes {
 		go.transform.position = position;
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		go.AddComponent<SphereCollider>().radius = BallRadius;
+		go.AddComponent<Renderer>();
 		GameObject pivot = New("Pivot", go.transform);
 		New("Arrow", pivot.transform).AddComponent<Renderer>();
 		New("Aim", pivot.transform).transform.localPosition = new Vector3(0f, 0f, -1f);
@@ -518,5 +523,35 @@ public static class Scenes {
 		cc.TargetCamera = new Transform[] { ctrl.whiteCrossTr, null };
 		cc.CameraAnimations = new AnimationClip[] { new AnimationClip { name = "Side" }, new AnimationClip { name = "Top" } };
 		Btn("CameraButton", canvas.transform, () => cc.ChooseCamera(1 - cc.CameraType));
+	}
+
+	// The ball type the next launch-precalculation scene measures.
+	public static BocciaBallCalc.BallType precalcType;
+
+	// One ball thrown from a spawn point like the game's, with the same parameters and arrow.
+	static void BuildPrecalc() {
+		Parameters parameters = AddParameters(true);
+		Box("Field", null, new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 60f), false).tag = "Field";
+		GameObject pg = New("Player", null);
+		HumanPlayer player = pg.AddComponent<HumanPlayer>();
+		player.enabled = false;
+		player.spawnBallPoint = New("SpawnBallPoint", pg.transform).transform;
+		player.spawnBallPoint.position = Spawn1;
+		GameObject go = Ball("CalcBall", Spawn1);
+		BocciaBallCalc calc = go.AddComponent<BocciaBallCalc>();
+		calc.player = player;
+		calc.directionArrow = go.transform.Find("Pivot");
+		calc.directionTr = go.transform.Find("Pivot/Aim");
+		calc.angleSel = AngleSelector("AngleSelector", go.transform);
+		calc.angleTr = calc.angleSel.transform;
+		calc.minAngleRotation = 270f;
+		calc.maxAngleRotation = 350f;
+		calc.parameters = parameters;
+		calc.softBallParam = parameters.GetComponent<SoftBallParam>();
+		calc.medBallParam = parameters.GetComponent<MediumBallParam>();
+		calc.hardBallParam = parameters.GetComponent<HardBallParam>();
+		calc.lpc = New("LaunchPreCalculate", null).AddComponent<LaunchPreCalculate>();
+		calc.lpc.ball = calc;
+		calc.lpc.ballType = precalcType;
 	}
 }

@@ -303,7 +303,8 @@ namespace UnityEngine {
 	public static class Application {
 		public static string loadedLevelName;
 		public static int loadedLevel { get { return 0; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
+		// Where the game's data lies: its Resources folder is read from here.
+		public static string dataPath = AppContext.BaseDirectory;
 
 		public static SystemLanguage systemLanguage {
 			get {
@@ -344,10 +345,8 @@ namespace UnityEngine {
 	// Text assets come from the project's Resources folder; the art isn't in the repo, so
 	// images are blank placeholders named after their path.
 	public static class Resources {
-		public static string root = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
-
 		static string FindFile(string path) {
-			string dir = System.IO.Path.GetDirectoryName(System.IO.Path.Combine(root, path));
+			string dir = System.IO.Path.GetDirectoryName(System.IO.Path.Combine(Application.dataPath, "Resources", path));
 			if (!System.IO.Directory.Exists(dir)) return null;
 			foreach (string f in System.IO.Directory.GetFiles(dir, System.IO.Path.GetFileName(path) + ".*")) return f;
 			return null;
