@@ -210,7 +210,7 @@ public static class Scenes {
 				bt.texts = i == 0 ? new string[] { "4", "2" } : new string[] { "Loc.RenounceNo", "Loc.RenounceYes" };
 				bt.localized = i == 5;
 				b.onClick.AddListener(bt.ChangeText);
-				if (i == 0) { menu.ButtonNumParciales = bt; value.text = "4"; } else { menu.ButtonRenounce = bt; menu.textYesNoRenounce = value; }
+				if (i == 0) menu.ButtonNumParciales = bt; else { menu.ButtonRenounce = bt; menu.textYesNoRenounce = value; }
 			} else {
 				ButtonLevel bl = b.gameObject.AddComponent<ButtonLevel>();
 				bl.text = value;

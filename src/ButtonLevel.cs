@@ -8,8 +8,16 @@ public class ButtonLevel : MonoBehaviour {
 	private string[] levels = {"Loc.NivelBajo", "Loc.NivelMedio", "Loc.NivelAlto"};
 	private int selectedLvl = 0;
 
+	void Start () {
+		ShowLevel ();
+	}
+
 	public void ChangeLevel () {
 		selectedLvl = (selectedLvl + 1) % levels.Length;
+		ShowLevel ();
+	}
+
+	void ShowLevel () {
 		text.text = SmartLocalization.LanguageManager.Instance.GetTextValue (levels[selectedLvl]);
 	}
 

@@ -10,8 +10,16 @@ public class ButtonText : MonoBehaviour {
 
 	private int selected = 0;
 
+	void Start () {
+		ShowText ();
+	}
+
 	public void ChangeText () {
 		selected = (selected + 1) % texts.Length;
+		ShowText ();
+	}
+
+	void ShowText () {
 		text.text = localized ? SmartLocalization.LanguageManager.Instance.GetTextValue (texts[selected]) : texts[selected];
 	}
 
