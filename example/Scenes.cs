@@ -273,7 +273,8 @@ public static class Scenes {
 	}
 
 	// Court: the throwers stand at x = 6.2 and throw toward -x; the field is larger than the
-	// court, so a ball that leaves the court stays on the ground.
+	// court, so a ball that leaves the court stays on the ground. The jack's area is narrow
+	// enough that the heading to it, with the AI's error, stays out of the sweep's skipped band.
 	public const float BallRadius = 0.135f;
 	public static readonly Vector3 Spawn1 = new Vector3(6.2f, 0.5f, -0.5f);
 	public static readonly Vector3 Spawn2 = new Vector3(6.2f, 0.5f, 0.5f);
@@ -465,7 +466,7 @@ public static class Scenes {
 
 		Box("Field", null, new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 60f), false).tag = "Field";
 		ctrl.playerBallArea = Box("Court", null, new Vector3(0.25f, 0.5f, 0f), new Vector3(12.5f, 2f, 6f), true);
-		ctrl.whiteBallArea = Box("WhiteBallArea", null, new Vector3(-0.5f, 0.5f, 0f), new Vector3(9f, 2f, 5.6f), true);
+		ctrl.whiteBallArea = Box("WhiteBallArea", null, new Vector3(-1.75f, 0.5f, 0f), new Vector3(7.5f, 2f, 5f), true);
 		ctrl.whiteBallArea.gameObject.AddComponent<ColliderWhiteBallArea>().gameCtrl = ctrl;
 		ctrl.whiteCrossTr = New("WhiteCross", null).transform;
 		ctrl.whiteCrossTr.position = new Vector3(0f, BallRadius, 0f);

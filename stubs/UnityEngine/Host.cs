@@ -58,6 +58,7 @@ namespace UnityEngine {
 			Input.Clear();
 			Physics.Clear();
 			EventSystem.current = null;
+			TouchInputModule.active = true;
 		}
 
 		public static void LoadLevel(string name) {
