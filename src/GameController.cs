@@ -1091,6 +1091,7 @@ public class GameController : MonoBehaviour {
 			whiteBall.rigidbody.isKinematic = true;
 			whiteBall.directionArrow.rotation = Quaternion.identity;
 			whiteBall.angleTr.rotation = Quaternion.Euler (47.72408f, -90, -90);
+			whiteBallTr = nextPlayer.spawnBallPoint;
 			whiteBall.transform.position = whiteBallTr.position;
 			gameUI.ShowPlayerTurn (nextPlayer, false);
 			state = GameState.CHANGE_TURN_IN;
