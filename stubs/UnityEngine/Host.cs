@@ -58,7 +58,6 @@ namespace UnityEngine {
 			Input.Clear();
 			Physics.Clear();
 			EventSystem.current = null;
-			TouchInputModule.active = true;
 		}
 
 		public static void LoadLevel(string name) {
@@ -115,7 +114,8 @@ namespace UnityEngine {
 			Input.NewFrame(nextKeys, nextMouse);
 			nextKeys.Clear();
 			nextMouse = false;
-			bool touchActive = TouchInputModule.active;
+			TouchInputModule module = EventSystem.current ? EventSystem.current.GetComponent<TouchInputModule>() : null;
+			bool touchActive = !module || module.active;
 
 			foreach (var m in messages.ToArray()) {
 				if (m.Key) m.Key.SendMessage(m.Value.Key, m.Value.Value);

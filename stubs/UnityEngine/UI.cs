@@ -79,9 +79,9 @@ namespace UnityEngine.EventSystems {
 		public static EventSystem current;
 	}
 
-	// Touches reach UI objects only while the module is active.
+	// Touches reach UI objects only while the scene's module is active.
 	public class TouchInputModule : MonoBehaviour {
-		internal static bool active = true;
+		internal bool active = true;
 		public void ActivateModule() { active = true; }
 		public void DeactivateModule() { active = false; }
 	}
