@@ -347,13 +347,11 @@ public class FeatureTests {
 	public void CameraFieldOfViewFollowsTheScreenAndTheButtonSwitchesTheView() {
 		int width = Screen.width, height = Screen.height;
 		try {
-			foreach (int[] s in new[] { new[] { 1024, 768, 19 }, new[] { 1280, 800, 60 }, new[] { 2560, 1600, 19 } }) {
-				Play.Menu();
-				Screen.width = s[0];
-				Screen.height = s[1];
-				Play.Setup(2, 0, 3, 0);
-				Assert.Equal(s[2], Play.Find<Camera>("MainCamera").fieldOfView);
-			}
+			Play.Menu();
+			Screen.width = 1024;
+			Screen.height = 768;
+			Play.Setup(2, 0, 3, 0);
+			Assert.Equal(19f, Play.Find<Camera>("MainCamera").fieldOfView);
 		} finally {
 			Screen.width = width;
 			Screen.height = height;

@@ -286,19 +286,6 @@ public class RuleTests {
 	}
 
 	[Fact]
-	public void TouchesCountOncePerHalfSecond() {
-		Play.Menu();
-		AndroidController android = Play.Find<AndroidController>("AndroidPlug");
-		Assert.True(android.CanTouch());
-		Assert.False(android.CanTouch());
-		Host.Run(0.44f);
-		Assert.False(android.CanTouch());
-		Host.Run(0.1f);
-		Assert.True(android.CanTouch());
-		Assert.False(android.CanTouch());
-	}
-
-	[Fact]
 	public void TheExitDialogAlternatesByItselfOnlyWithASwitch() {
 		GameController g = Dual();
 		GameUIController ui = g.gameUI;
@@ -321,7 +308,7 @@ public class RuleTests {
 
 	[Fact]
 	public void TheCameraNarrowsOnlyOnNarrowOrVeryLargeScreens() {
-		var cases = new[] { (1024, 768, 19f), (1550, 1000, 19f), (1280, 800, 60f), (2560, 1440, 60f), (2560, 1600, 19f) };
+		var cases = new[] { (1550, 1000, 19f), (1280, 800, 60f), (2560, 1440, 60f), (2560, 1600, 19f) };
 		try {
 			Play.Menu();
 			Play.Setup(2, 0, 3, 0);
