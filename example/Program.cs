@@ -77,7 +77,7 @@ public static class Program {
 		if (line == "click") {
 			Host.Touch();
 		} else if (line.StartsWith("click ")) {
-			GameObject target = Find(line.Substring(6).Trim());
+			GameObject target = GameObject.Find(line.Substring(6).Trim());
 			if (target) Host.Touch(target); else Console.WriteLine("no object " + line.Substring(6).Trim());
 		} else if (line.Length == 3 && line[0] == 'b' && (line[1] == '1' || line[1] == '2')) {
 			Host.SendMessage(GameObject.Find("AndroidPlug"), "MessageFromJava", line);
@@ -85,18 +85,5 @@ public static class Program {
 			KeyCode key;
 			if (Enum.TryParse(line, true, out key)) Host.PressKey(key); else Console.WriteLine("unknown input " + line);
 		}
-	}
-
-	// An active object by name.
-	static GameObject Find(string name) {
-		foreach (Button b in GameObjectsWithButtons()) {
-			if (b.name == name && b.gameObject.activeInHierarchy) return b.gameObject;
-		}
-		return GameObject.Find(name);
-	}
-
-	static System.Collections.Generic.IEnumerable<Button> GameObjectsWithButtons() {
-		GameObject canvas = GameObject.Find("Canvas");
-		return canvas ? canvas.GetComponentsInChildren<Button>(false) : new Button[0];
 	}
 }
