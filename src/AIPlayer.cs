@@ -492,6 +492,7 @@ public class AIPlayer : Player
                         && throwingBall.directionArrow.rotation.eulerAngles.y < directionAngleRotation.eulerAngles.y + 2)
                 {
                     throwingBall.directionArrow.rotation = directionAngleRotation;
+                    throwingBall.auxCyclesCount = 0;
                     state = PlayerState.SELECTING_FORCE;
 
                     if (throwingBall.tag == "White")

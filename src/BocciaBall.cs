@@ -408,9 +408,11 @@ public class BocciaBall : MonoBehaviour {
         directionArrow.transform.rotation = Quaternion.Euler(0, player.gameCtrl.parameters.minAngleDirection - 0.4f, 0);
         angleTr.rotation = Quaternion.Euler(0, 0, minAngleRotation + 0.2f);
         angleSel.SetActive(false);
-        rotationAngleDir = rotationDirection = 1;
-        // The force sweep starts moving toward -0.5 from offset 0. Direction and angle sweeps
-        // start positive.
+        rotationDirection = -1;
+        rotationAngleDir = 1;
+        // The force sweep starts moving toward -0.5 from offset 0. The direction sweep starts
+        // moving away from the skipped band and the angle sweep positive.
         forceSelectionDir = -1;
+        auxCyclesCount = 0;
 	}
 }

@@ -386,8 +386,8 @@ public class GameController : MonoBehaviour {
 			int playerWinParcial = 1;
 			if (!isTieBreak) {
 				BocciaBall bbAux;
-				// Invalid balls of the winning colour are passed over without scoring, but a ball
-				// of the other colour stops the count. Example: Red, Red, Blue, Red gives Red 2
+				// Invalid balls of either colour are passed over without scoring; a valid ball of
+				// the other colour stops the count. Example: Red, Red, Blue, Red gives Red 2
 				// points.
 				for (int i = countInvalid + 1; i < orderedBBallsByDistance.Count; i++) {
 					bbAux = ((BocciaBall)orderedBBallsByDistance [i]);
@@ -396,7 +396,7 @@ public class GameController : MonoBehaviour {
 							bbAux.renderer.material = auxMat;
 							count++;
 						}
-					} else {
+					} else if (!bbAux.isInvalid) {
 						break;
 					}
 				}

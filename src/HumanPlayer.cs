@@ -195,6 +195,7 @@ public class HumanPlayer : Player {
 					// In BC3 the angle step is skipped and the press goes straight to force.
 					if (gameCtrl.throwModeSelected == Parameters.ThrowMode.BC3)
 					{
+						throwingBall.auxCyclesCount = 0;
 						if ((avatarType == Parameters.AvatarType.POTENTE || avatarType == Parameters.AvatarType.EQUILIBRADO) && !hasToThrowWhiteBall)
 						{
 								state = PlayerState.SELECTING_FORCE_AVATAR;

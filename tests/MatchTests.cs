@@ -104,9 +104,13 @@ public class MatchTests {
 		GameController g = G;
 		Press("b1d", 0f);
 		Assert.True(Play.Until(() => g.player1.state == PState.SELECTING_BALL_DIRECTION, 5f));
+		// The gauge counts its own sweeps (one is 1 / 0.15 s), not the direction's.
+		g.whiteBall.auxCyclesCount = 4;
 		Press("b1d", 1f);
 		Assert.Equal(PState.SELECTING_FORCE, g.player1.state);
 		Assert.False(g.player1.angleSel.activeSelf);
+		Host.Run(7f);
+		Assert.Equal(PState.SELECTING_FORCE, g.player1.state);
 
 		Play.Menu();
 		Dual(true);

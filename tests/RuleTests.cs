@@ -82,19 +82,20 @@ public class RuleTests {
 	}
 
 	[Fact]
-	public void AnEndScoresTheClosestColoursRunSkippingVoidedBallsUpToTheOtherColour() {
+	public void AnEndScoresTheClosestColoursRunSkippingVoidedBallsUpToTheOthersValidBall() {
 		GameController g = Dual();
-		End("RrRBR");
+		End("RrbRBR");
 		g.CalculatePointsWon();
 		Assert.Equal("Results of partial 1:", Play.Text("Tittle"));
 		Assert.Equal("2 - 0", Play.Text("Tittle2"));
 		Host.Run(7.1f);
-		End("BBRB");
+		// With no valid red ball every valid blue one scores.
+		End("BrBbB");
 		g.CalculatePointsWon();
 		Assert.Equal("Results of partial 2:", Play.Text("Tittle"));
-		Assert.Equal("0 - 2", Play.Text("Tittle2"));
+		Assert.Equal("0 - 3", Play.Text("Tittle2"));
 		Assert.Equal("2", Play.Text("TotalRed"));
-		Assert.Equal("2", Play.Text("TotalBlue"));
+		Assert.Equal("3", Play.Text("TotalBlue"));
 	}
 
 	[Fact]
@@ -229,13 +230,15 @@ public class RuleTests {
 	public void FiveIdleDirectionSweepsBringBackTheBallChoice() {
 		GameController g = Dual(() => Play.Parameters.directionRotationVelocityLow = 90f);
 		JackOnCross(g);
+		// Sweeps left over from an earlier use of the ball don't count.
+		foreach (BocciaBall b in g.arrayBalls) b.auxCyclesCount = 4;
 		Play.Input("b1d", "b1d");
 		Player p1 = g.player1;
 		Assert.Equal(Player.PlayerState.SELECTING_BALL_DIRECTION, p1.state);
 		// A sweep is 270 degrees out and back; only the return to the minimum counts.
 		float start = Time.time, sweep = 540f / 90f;
 		Assert.True(Play.Until(() => p1.state == Player.PlayerState.SELECTING_BALL, 6 * sweep));
-		Assert.InRange(Time.time - start, 3.5f * sweep, 4.5f * sweep);
+		Assert.InRange(Time.time - start, 4.5f * sweep, 5.5f * sweep);
 		Assert.True(g.gameUI.ballSelectionUI.activeSelf);
 		Assert.Equal(0, p1.throwingBall.auxCyclesCount);
 	}
