@@ -108,10 +108,12 @@ public static class Scenes {
 		p.mediumDirectionError = 4f; p.mediumAngleError = 4f; p.mediumForceError = 0.03f;
 		p.hardDirectionError = 1.5f; p.hardAngleError = 1.5f; p.hardForceError = 0.01f;
 		p.easyGaussStdDev = 0.8f; p.mediumGaussStdDev = 0.5f; p.hardGaussStdDev = 0.3f; p.bossGaussStdDev = 0.15f;
-		BallParams(go.AddComponent<BC2BallParam>(), 1.1f, 0.8f);
-		BallParams(go.AddComponent<HardBallParam>(), 1.2f, 0.7f);
-		BallParams(go.AddComponent<MediumBallParam>(), 1.1f, 0.8f);
-		BallParams(go.AddComponent<SoftBallParam>(), 1.0f, 0.9f);
+		// Reach rises from hard to medium to soft: within the computer's forces (-0.45..-0.05) each
+		// covers, in BC2 and BC3, the jack distances it is chosen for (hard to 6 m, soft from 8 m).
+		BallParams(go.AddComponent<BC2BallParam>(), 1.1f, 0.75f);
+		BallParams(go.AddComponent<HardBallParam>(), 1.2f, 1.0f);
+		BallParams(go.AddComponent<MediumBallParam>(), 1.1f, 0.75f);
+		BallParams(go.AddComponent<SoftBallParam>(), 1.0f, 0.53f);
 		return p;
 	}
 
@@ -484,6 +486,7 @@ public static class Scenes {
 			GameObject sel = AngleSelector("AngleSelector", spawn);
 			foreach (Player p in new Player[] { human, ai }) {
 				p.gameCtrl = ctrl;
+				p.numPlayer = i + 1;
 				p.spawnBallPoint = spawn;
 				p.angleSel = sel;
 				p.angleTr = sel.transform;

@@ -459,7 +459,7 @@ public class GameUIController : MonoBehaviour {
 		ShowPlayerTurn(gameCtrl.nextPlayer, false);
 		gameCtrl.state = GameController.GameState.CHANGE_TURN_IN;
 		if(gameCtrl.nextPlayer.GetComponent<AIPlayer>().enabled){
-			gameCtrl.Invoke("BigButton1Preshed", 1.0f);
+			gameCtrl.Invoke("BigButton1PreshedAux", 1.0f);
 		}
 	}
 
@@ -786,7 +786,7 @@ public class GameUIController : MonoBehaviour {
 		yield return new WaitForSeconds(nearlyBallClip.length);
 		ShowPlayerTurn(player, false);
 		if(gameCtrl.nextPlayer.GetComponent<AIPlayer>().enabled){
-			gameCtrl.Invoke("BigButton1Preshed", 1.0f);
+			gameCtrl.Invoke("BigButton1PreshedAux", 1.0f);
 		}
 	}
 	

@@ -86,9 +86,9 @@ public class FeatureTests {
 		Assert.False(b.isWhiteBall);
 		Vector3 jack = g.whiteBall.transform.position, from = ai.spawnBallPoint.position;
 		from.y = jack.y;
-		// Its balls hold hard and medium ones: hard for a jack within 6 m (BC2 here), medium beyond
-		// (BC3 here).
-		Assert.Equal(Vector3.Distance(from, jack) > 6f ? BocciaBall.BallType.MEDIUM : BocciaBall.BallType.HARD, b.typeBall);
+		// Its balls hold all three types: hard for a jack within 6 m, medium to 8 m, soft beyond.
+		float d = Vector3.Distance(from, jack);
+		Assert.Equal(d > 8f ? BocciaBall.BallType.SOFT : d > 6f ? BocciaBall.BallType.MEDIUM : BocciaBall.BallType.HARD, b.typeBall);
 		return Vector3.Distance(b.transform.position, jack);
 	}
 
@@ -176,8 +176,8 @@ public class FeatureTests {
 
 	[Fact]
 	public void TournamentClimbsTheBracketReplaysALossAndEndsInTheMenu() {
-		// Seed 1: four wins and one loss, in the final.
-		Play.Menu(seed: 1);
+		// Seed 6: four wins and one loss on the way.
+		Play.Menu(seed: 6);
 		// Two partials and the fastest selectors keep the five matches short.
 		Play.Input("z", "click AjustesButton", "click NumParcialesButton");
 		foreach (string b in new[] { "VelDireccionButton", "VelAnguloButton", "VelFuerzaButton", "VelSeleccionButton" }) Play.Input("click " + b, "click " + b);
@@ -273,10 +273,14 @@ public class FeatureTests {
 
 	[Fact]
 	public void EscapeOpensTheExitDialogWhoseChoiceAlternatesNoClosesYesLeaves() {
-		Play.Menu();
-		Play.Setup(2, 0, 3, 0);
-		Play.ToFirstTurn();
-		GameUIController ui = Play.Game.gameUI;
+		// Seed 1: the computer starts; its press, due a second after the turn banner, leaves the
+		// dialog to the human.
+		Play.Menu(seed: 1);
+		Play.Setup(0, 0, 3, 0);
+		GameController g = Play.Game;
+		Assert.True(Play.Until(() => g.state == State.CHANGE_TURN_IN, 15f));
+		Assert.IsType<AIPlayer>(g.nextPlayer);
+		GameUIController ui = g.gameUI;
 		float every = Play.Parameters.timeToChangeExitUI;
 		Program.Feed("escape");
 		Host.Frame();

@@ -86,6 +86,10 @@ public class MenuTests {
 		Assert.Equal(Parameters.AvatarType.TECNICO, p.avatarPlayer2);
 		Assert.Equal(new[] { Ball.SOFT, Ball.MEDIUM }, p.ballsPlayer1[0..2]);
 		Assert.Equal(new[] { Ball.MEDIUM, Ball.HARD }, p.ballsPlayer2[0..2]);
+		// From the first end each player sweeps at its own avatar's speeds.
+		Play.ToFirstTurn();
+		Assert.Equal(p.potenceForceSelectionVelocity, Play.Game.player1.reducedForceSelectionVelocity);
+		Assert.Equal(p.tecnicDirectionRotationVelocity, Play.Game.player2.reducedDirectionRotationVelocity);
 	}
 
 	[Fact]
