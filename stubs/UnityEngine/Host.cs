@@ -104,10 +104,6 @@ namespace UnityEngine {
 			messages.Add(new KeyValuePair<GameObject, KeyValuePair<string, object>>(target, new KeyValuePair<string, object>(methodName, value)));
 		}
 
-		public static void Seed(int seed) {
-			Random.seed = seed;
-		}
-
 		// One frame of Time.deltaTime with one fixed step.
 		public static void Frame() {
 			Time.time += Time.deltaTime;
@@ -276,7 +272,6 @@ namespace UnityEngine {
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool anyKeyDown { get { return down.Count > 0 || mouseDown; } }
 	}
@@ -302,6 +297,7 @@ namespace UnityEngine {
 	public enum SystemLanguage { English = 10, Spanish = 34 }
 
 	public static class Application {
+		// The scene last loaded: the tests of jobs 3, 14, 18, 19 and 20 read it.
 		public static string loadedLevelName;
 		public static int loadedLevel { get { return 0; } }
 		// Where the game's data lies: its Resources folder is read from here.
@@ -323,7 +319,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
+	public enum ScreenOrientation { Landscape = 3 }
 
 	public static class Screen {
 		public static int width = 1280;
@@ -392,15 +388,6 @@ namespace UnityEngine {
 
 		public static bool HasKey(string key) {
 			return Read().ContainsKey(key);
-		}
-
-		public static int GetInt(string key, int defaultValue) {
-			string v;
-			return Read().TryGetValue(key, out v) ? int.Parse(v) : defaultValue;
-		}
-
-		public static int GetInt(string key) {
-			return GetInt(key, 0);
 		}
 
 		public static void SetInt(string key, int value) {

@@ -4,36 +4,27 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 
-	public class Texture : Object {
-		public int width, height;
-	}
+	public class Texture : Object {}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+	public enum TextureFormat { Alpha8 = 1 }
 
 	public class Texture2D : Texture {
-		public byte[] bytes;
-
 		public Texture2D(int width, int height) {
-			this.width = width;
-			this.height = height;
 			name = "";
 		}
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) {}
 
 		public bool LoadImage(byte[] data) {
-			bytes = data;
 			return true;
 		}
 	}
 
 	public class Sprite : Object {
-		public Texture2D texture;
 		public Rect rect;
-		public Vector2 pivot;
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) {
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+			return new Sprite { rect = rect, name = texture != null ? texture.name : "" };
 		}
 	}
 
@@ -44,21 +35,13 @@ namespace UnityEngine {
 
 		public Material() { name = ""; }
 
-		public Material(Material source) {
-			name = source.name;
-			color = source.color;
-			textures = new Dictionary<string, Texture>(source.textures);
-			offsets = new Dictionary<string, Vector2>(source.offsets);
-		}
-
+		// What the material shows: job 16's test reads it for the gauge textures.
 		public Texture mainTexture {
 			get { return GetTexture("_MainTex"); }
-			set { SetTexture("_MainTex", value); }
 		}
 
 		public Vector2 mainTextureOffset {
 			get { return GetTextureOffset("_MainTex"); }
-			set { SetTextureOffset("_MainTex", value); }
 		}
 
 		public Texture GetTexture(string propertyName) {
@@ -81,11 +64,9 @@ namespace UnityEngine {
 	}
 
 	public class Renderer : Component {
-		public bool enabled = true;
 		public Material[] materials = { new Material() };
 
 		public Material material {
-			get { return materials[0]; }
 			set { materials[0] = value; }
 		}
 	}
@@ -103,7 +84,8 @@ namespace UnityEngine {
 		public bool loop;
 		public float volume = 1f;
 		public bool isPlaying;
-		// The last clip PlayOneShot was given, and the volume it played at.
+		// The last clip PlayOneShot was given, and the volume it played at: the tests of jobs 6, 12
+		// and 21 read them.
 		public AudioClip lastOneShot;
 		public float lastOneShotVolume;
 
@@ -129,7 +111,6 @@ namespace UnityEngine {
 		public float stateLength = 0.5f;
 		string state = "";
 		float time;
-		Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
 		internal void Advance(float dt) {
 			if (enabled) time += dt * speed;
@@ -141,13 +122,7 @@ namespace UnityEngine {
 		}
 
 		public void SetBool(string name, bool value) {
-			bools[name] = value;
 			if (value && state != name) Enter(name, 0f);
-		}
-
-		public bool GetBool(string name) {
-			bool b;
-			return bools.TryGetValue(name, out b) && b;
 		}
 
 		public void SetTrigger(string name) {
@@ -160,7 +135,6 @@ namespace UnityEngine {
 
 		public void Rebind() {
 			Enter("", 0f);
-			bools.Clear();
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) {
@@ -172,6 +146,7 @@ namespace UnityEngine {
 
 	public class Animation : Behaviour {
 		public AnimationClip clip;
+		// Job 22's test reads it.
 		public bool isPlaying;
 
 		public bool Play() {

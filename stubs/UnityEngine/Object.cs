@@ -71,8 +71,6 @@ namespace UnityEngine {
 		bool active = true;
 		public Transform transform;
 
-		public GameObject() : this("New Game Object") {}
-
 		public GameObject(string name, params Type[] components) {
 			this.name = name;
 			bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
@@ -90,10 +88,7 @@ namespace UnityEngine {
 			get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
 		public void SetActive(bool value) {
 			if (active == value) return;
@@ -158,10 +153,6 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 
-		public T[] GetComponentsInChildren<T>() {
-			return GetComponentsInChildren<T>(false);
-		}
-
 		public T GetComponentInChildren<T>() {
 			T[] all = GetComponentsInChildren<T>(false);
 			return all.Length > 0 ? all[0] : default(T);
@@ -179,10 +170,6 @@ namespace UnityEngine {
 			foreach (Component c in components.ToArray()) {
 				if (c is MonoBehaviour) Host.Call(c, methodName, value);
 			}
-		}
-
-		public void SendMessage(string methodName) {
-			SendMessage(methodName, null);
 		}
 
 		public static GameObject Find(string name) {
@@ -233,13 +220,10 @@ namespace UnityEngine {
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
-		public Component GetComponent(Type t) { return gameObject.GetComponent(t); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 
 		internal virtual void DestroyNow() {
 			destroyed = true;
@@ -275,14 +259,6 @@ namespace UnityEngine {
 			Host.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName);
 		}
 
-		public void CancelInvoke() {
-			Host.invokes.RemoveAll(i => i.target == (object)this);
-		}
-
-		public bool IsInvoking(string methodName) {
-			return Host.invokes.Exists(i => i.target == (object)this && i.method == methodName);
-		}
-
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			Coroutine co = new Coroutine { routine = routine, owner = this };
 			Host.Resume(co);
@@ -292,18 +268,6 @@ namespace UnityEngine {
 		public Coroutine StartCoroutine(string methodName, object value) {
 			return StartCoroutine((IEnumerator)Host.Call(this, methodName, value));
 		}
-
-		public Coroutine StartCoroutine(string methodName) {
-			return StartCoroutine(methodName, null);
-		}
-
-		public void StopAllCoroutines() {
-			Host.coroutines.RemoveAll(c => c.owner == (object)this);
-		}
-
-		public static void print(object message) {
-			Debug.Log(message);
-		}
 	}
 
 	public class Transform : Component {
@@ -311,11 +275,9 @@ namespace UnityEngine {
 		internal List<Transform> children = new List<Transform>();
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
-		public Vector3 localScale = Vector3.one;
 
 		public Transform parent {
 			get { return parentTr; }
-			set { SetParent(value); }
 		}
 
 		public void SetParent(Transform p) {
@@ -332,9 +294,6 @@ namespace UnityEngine {
 			get { return parentTr == null ? this : parentTr.root; }
 		}
 
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-
 		public Vector3 position {
 			get { return parentTr == null ? localPosition : parentTr.rotation * localPosition + parentTr.position; }
 			set { localPosition = parentTr == null ? value : Quaternion.Inverse(parentTr.rotation) * (value - parentTr.position); }
@@ -344,15 +303,6 @@ namespace UnityEngine {
 			get { return parentTr == null ? localRotation : parentTr.rotation * localRotation; }
 			set { localRotation = parentTr == null ? value : Quaternion.Inverse(parentTr.rotation) * value; }
 		}
-
-		public Vector3 eulerAngles {
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Transform Find(string path) {
 			Transform t = this;
@@ -378,14 +328,6 @@ namespace UnityEngine {
 		public void LookAt(Vector3 worldPosition) {
 			Vector3 dir = worldPosition - position;
 			if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir);
-		}
-
-		public void Rotate(Vector3 eulers) {
-			localRotation = localRotation * Quaternion.Euler(eulers);
-		}
-
-		public IEnumerator GetEnumerator() {
-			return children.ToArray().GetEnumerator();
 		}
 	}
 

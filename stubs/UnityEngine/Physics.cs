@@ -6,13 +6,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+	public enum ForceMode { Force = 0, Impulse = 1 }
+	public enum RigidbodyInterpolation {}
+	public enum CollisionDetectionMode {}
 
-	public class PhysicMaterial : Object {
-		public float dynamicFriction, staticFriction, bounciness;
-	}
+	public class PhysicMaterial : Object {}
 
 	public class Rigidbody : Component {
 		public float mass = 1f;
@@ -21,7 +19,6 @@ namespace UnityEngine {
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public bool isKinematic;
-		public bool useGravity = true;
 		public RigidbodyInterpolation interpolation;
 		public CollisionDetectionMode collisionDetectionMode;
 		internal Vector3 force;
@@ -29,8 +26,7 @@ namespace UnityEngine {
 		public void AddForce(Vector3 f, ForceMode mode) {
 			if (isKinematic) return;
 			if (mode == ForceMode.Impulse) velocity += f / mass;
-			else if (mode == ForceMode.VelocityChange) velocity += f;
-			else force += mode == ForceMode.Acceleration ? f * mass : f;
+			else force += f;
 		}
 
 		public void AddForce(Vector3 f) {
@@ -39,7 +35,6 @@ namespace UnityEngine {
 	}
 
 	public class Collider : Component {
-		public bool enabled = true;
 		public bool isTrigger;
 		public PhysicMaterial material;
 		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -47,23 +42,19 @@ namespace UnityEngine {
 	}
 
 	public class BoxCollider : Collider {
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
-		public override Bounds bounds { get { return new Bounds(transform.position + center, size); } }
+		public override Bounds bounds { get { return new Bounds(transform.position, size); } }
 	}
 
 	public class SphereCollider : Collider {
-		public Vector3 center;
 		public float radius = 0.5f;
-		public override Bounds bounds { get { return new Bounds(transform.position + center, Vector3.one * radius * 2f); } }
+		public override Bounds bounds { get { return new Bounds(transform.position, Vector3.one * radius * 2f); } }
 	}
 
 	public class Collision {
 		public Vector3 relativeVelocity;
 		public Collider collider;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public static class Physics {
@@ -84,7 +75,7 @@ namespace UnityEngine {
 				if (!go.activeInHierarchy) continue;
 				foreach (Component c in go.components) {
 					Collider col = c as Collider;
-					if (col && col.enabled) list.Add(col);
+					if (col) list.Add(col);
 				}
 			}
 			return list;
@@ -109,7 +100,7 @@ namespace UnityEngine {
 				Rigidbody rb = s.attachedRigidbody;
 				Vector3 v = rb.velocity + rb.force / rb.mass * dt;
 				rb.force = Vector3.zero;
-				if (rb.useGravity) v += gravity * dt;
+				v += gravity * dt;
 				v *= Mathf.Max(0f, 1f - rb.drag * dt);
 				Vector3 pos = rb.transform.position + v * dt;
 				bool onField = false;

@@ -10,7 +10,7 @@ namespace UnityEngine.Events {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
-	public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
+	public enum UnityEventCallState { Off = 0, RuntimeOnly = 2 }
 
 	// Persistent listeners are the ones the editor would have saved with the scene: a target, a
 	// method name and a state that can silence them.
@@ -28,7 +28,6 @@ namespace UnityEngine.Events {
 		public string GetPersistentMethodName(int index) { return persistent[index].methodName; }
 		public Object GetPersistentTarget(int index) { return persistent[index].target; }
 		public void SetPersistentListenerState(int index, UnityEventCallState state) { persistent[index].state = state; }
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		protected void InvokeAll(object[] args) {
 			foreach (Persistent p in persistent.ToArray()) {
@@ -40,16 +39,10 @@ namespace UnityEngine.Events {
 
 	public class UnityEvent : UnityEventBase {
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void AddPersistentListener(Object target, string methodName, UnityAction call) {
-			persistent.Add(new Persistent { target = target, methodName = methodName, call = call });
-		}
 		public void Invoke() { InvokeAll(new object[0]); }
 	}
 
 	public abstract class UnityEvent<T0> : UnityEventBase {
-		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 		public void AddPersistentListener(Object target, string methodName, UnityAction<T0> call) {
 			persistent.Add(new Persistent { target = target, methodName = methodName, call = call });
 		}
@@ -169,7 +162,6 @@ namespace UnityEngine.UI {
 		public class ButtonClickedEvent : UnityEvent {}
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-		public bool interactable = true;
 
 		void Show(string state) {
 			Animator animator = GetComponent<Animator>();
@@ -183,7 +175,6 @@ namespace UnityEngine.UI {
 		public void OnPointerUp(PointerEventData eventData) { Show("Normal"); }
 
 		public void OnPointerClick(PointerEventData eventData) {
-			if (!interactable) return;
 			if (Host.ButtonEvent != null) Host.ButtonEvent(this, "Click");
 			onClick.Invoke();
 		}
