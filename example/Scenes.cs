@@ -133,13 +133,13 @@ public static class Scenes {
 		Parameters parameters = AddParameters(true);
 		TouchInputModule touch = AddEventSystem();
 		GameObject canvas = UI("Canvas", null);
-		GameObject menuGo = UI("MainMenu", canvas.transform);
+		// The menu's one AudioSource plays the presses and the fill, and the sound switch mutes it.
+		GameObject menuGo = UI("Menus", canvas.transform);
 		AudioSource press = menuGo.AddComponent<AudioSource>();
 		MainMenu menu = menuGo.AddComponent<MainMenu>();
 		menu.fillClip = Clip("Fill", 0.3f);
 		menu.parameters = parameters;
 
-		GameObject menus = New("Menus", null, typeof(AudioSource));
 		GameObject audioGo = New("AudioController", null);
 		audioGo.tag = "AudioController";
 		AudioController audioCtrl = audioGo.AddComponent<AudioController>();
@@ -148,12 +148,13 @@ public static class Scenes {
 		audioCtrl.musicClips = new AudioClip[] { Clip("Music", 120f) };
 		audioCtrl.musicSource = audioGo.GetComponent<AudioSource>();
 		audioCtrl.musicSource.volume = 0.05f;
-		audioCtrl.soundSource = menus.GetComponent<AudioSource>();
+		audioCtrl.soundSource = press;
 
 		GameObject android = New("AndroidPlug", null);
 		AndroidController ac = android.AddComponent<AndroidController>();
 		ac.sceneType = AndroidController.SceneType.MENU;
 		ac.touchInput = touch;
+		ac.menu = menu;
 		ac.javaText = Label("JavaText", canvas.transform, "");
 		ac.javaText2 = Label("JavaText2", canvas.transform, "");
 		ac.javaText3 = Label("JavaText3", canvas.transform, "");

@@ -393,27 +393,18 @@ public class MainMenu : MonoBehaviour {
 
             case MenuState.BC_MODE:
                 
-                if(Input.GetKeyDown(KeyCode.Return))
+                // Return clicks the highlighted button; the button's own CanTouch debounces it.
+                if(buttonSelected != -1 && Input.GetKeyDown(KeyCode.Return))
                 {
-                    if (!androidController.CanTouch())
-                        break;
-
-                    // In class selection, Return always clicks the first button, whatever is
-                    // highlighted.
-                    ExecuteEvents.Execute(currentButtons[0].gameObject, pointer, ExecuteEvents.pointerClickHandler);
+                    ExecuteEvents.Execute(currentButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerClickHandler);
                 }
                 break;
 
             case MenuState.AVATAR:
 
-                if (Input.GetKeyDown(KeyCode.Return)) //Hace click en el seleccionado
+                if (buttonSelected != -1 && Input.GetKeyDown(KeyCode.Return)) //Hace click en el seleccionado
                 {
-                    if (!androidController.CanTouch())
-                        break;
-
-                    // selectorSelected is only set in the difficulty state, so in the avatar state
-                    // it keeps its last value and may still be -1.
-                    ExecuteEvents.Execute(currentSelectors[selectorSelected].gameObject, pointer, ExecuteEvents.pointerClickHandler);
+                    ExecuteEvents.Execute(currentButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerClickHandler);
                 }
                 break;
 
@@ -437,13 +428,6 @@ public class MainMenu : MonoBehaviour {
                 }
 				if (buttonSelected != -1 && Input.GetKeyDown(KeyCode.Return)) //Hace click en el seleccionado
 				{
-                    // This path reads and clears canTouch directly instead of calling CanTouch,
-                    // blocking further clicks until it is set again.
-                    if (!androidController.canTouch)
-                        break;
-
-                    androidController.canTouch = false;
-
                     ExecuteEvents.Execute(currentButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerExitHandler);
                     ExecuteEvents.Execute(currentButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerClickHandler);
 				}
@@ -977,7 +961,7 @@ public class MainMenu : MonoBehaviour {
             trIn = selectBallTr;
             trOut = avatarSelTr;
             currentButtons = selectBallButtons;
-            nextState = MenuState.AVATAR;
+            nextState = MenuState.BALL_SELECTION;
             SetSelectAvatarTittle();
             SetSelectCajaTittle();
             ChangeBallColors(1);
@@ -1084,6 +1068,7 @@ public class MainMenu : MonoBehaviour {
         // Index 0 is the continue button; indices 1..7 are the white ball and the six coloured
         // balls, all reset to medium.
         for (int i = 1; i < 8; i++) {
+            selectBallButtons[i].GetComponentsInChildren<Text>(true)[0].tag = "Media";
             selectBallButtons[i].GetComponentsInChildren<Image>(true)[1].sprite = Sprite.Create(Resources.Load("BallsSel/MediumSel") as Texture2D, selectBallButtons[i].GetComponentsInChildren<Image>(true)[1].sprite.rect, new Vector2(0.5f, 0.5f));
             // The sewing sprite is built with the rect of image [1], not image [2], so both images
             // must share the same sprite size.

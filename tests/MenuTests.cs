@@ -9,9 +9,22 @@ using Ball = BocciaBall.BallType;
 public class MenuTests {
 	[Fact]
 	public void FirstStartShowsTheTermsWhichScrollAndAcceptThenAPressLeavesTheTitle() {
-		Play.Menu(termsAccepted: false);
+		// The start prints the terms and the Accept caption as their panel opens.
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		Program.Show();
+		try {
+			Play.Menu(termsAccepted: false);
+		} finally {
+			Console.SetOut(console);
+			Host.TextChanged = null;
+			Host.ButtonEvent = null;
+			Host.LevelLoaded = null;
+		}
 		Assert.True(Active("terms"));
-		Assert.False(string.IsNullOrEmpty(Play.Text("TermsText")));
+		Assert.Contains("[TermsText] " + Loc("Loc.Terms") + "\n", printed.ToString());
+		Assert.Contains("[Text] " + Loc("Loc.TermsButton") + "\n", printed.ToString());
 		ScrollRect scroll = Play.Find<ScrollRect>("terms");
 		Play.Input("k");
 		Assert.Equal(0.9f, scroll.verticalNormalizedPosition, 3);
@@ -30,12 +43,11 @@ public class MenuTests {
 
 	[Fact]
 	public void OneSwitchSecondSwitchAndTouchEachReachTheModeSelection() {
-		// Space/Return left out: Return clears canTouch before the click, so CanTouch-guarded
-		// buttons ignore it (MainMenu.cs:442-446).
 		string[][] paths = {
 			new[] { "k", "k", "k", "k", "k", "k", "k", "l" },
 			new[] { "k", "b2d" },
-			new[] { "click QuickmatchButton" }
+			new[] { "click QuickmatchButton" },
+			new[] { "space", "return" }
 		};
 		foreach (string[] path in paths) {
 			Play.Menu();
@@ -44,6 +56,16 @@ public class MenuTests {
 			Assert.True(Active("modoSel"), string.Join(" ", path));
 			Assert.False(Active("MainMenuMain"));
 		}
+		// Return activates the highlighted entry on every screen: dual play, BC3, an avatar,
+		// player 1's balls, then back from player 2's avatar to player 1's balls.
+		Play.Menu();
+		Play.Input("z", "space", "space", "space", "return", "k", "k", "return");
+		Assert.Equal(Parameters.ThrowMode.BC3, Play.Parameters.throwModeSelected);
+		Play.Input("k", "return", "k", "return", "k", "k", "k", "k", "k", "return");
+		Assert.True(Active("selectBall"));
+		Play.Input("space", "return");
+		Assert.True(Active("avatarSel"));
+		Assert.Equal(Parameters.AvatarType.POTENTE, Play.Parameters.avatarPlayer1);
 	}
 
 	[Fact]
@@ -53,14 +75,15 @@ public class MenuTests {
 		Assert.True(Active("MainMenuMain"));
 		Play.Input("click TorneoButton", "click BC3Button", "click SeleccionAvatarAtras");
 		Assert.True(Active("modoSel"));
-		// Ball6 isn't clicked again: a back resets its label to Medium but not its tag (ResetBalls).
 		Play.Input("click BC3Button", "click TecnicoButton", "click Ball6", "click SelectionBallAtras");
 		Assert.True(Active("avatarSel"));
 		Play.Input("click EquilibradoButton");
 		Assert.Equal(Loc("Loc.MediaText"), BallText("Ball6"));
 		Play.Input("click SelectionBallContinue", "click SeleccionDificultadAtras");
 		Assert.True(Active("selectBall"));
-		Play.Input("click WhiteBall", "click Ball1", "click Ball2", "click Ball2", "click Ball3", "click Ball3", "click Ball3");
+		// A back reset Ball6 to medium: its next press gives soft.
+		Play.Input("click WhiteBall", "click Ball1", "click Ball2", "click Ball2", "click Ball3", "click Ball3", "click Ball3", "click Ball6");
+		Assert.Equal(Loc("Loc.BlandaText"), BallText("Ball6"));
 		Assert.Equal(Loc("Loc.BlandaText"), BallText("Ball1"));
 		Assert.Equal(Loc("Loc.DuraText"), BallText("Ball2"));
 		Assert.Equal(Loc("Loc.MediaText"), BallText("Ball3"));
@@ -70,7 +93,7 @@ public class MenuTests {
 		Assert.Equal(Parameters.GameMode.TOURNAMENT, p.gameModeSelected);
 		Assert.Equal(Parameters.ThrowMode.BC3, p.throwModeSelected);
 		Assert.Equal(Parameters.AvatarType.EQUILIBRADO, p.avatarPlayer1);
-		Assert.Equal(new[] { Ball.SOFT, Ball.HARD, Ball.MEDIUM, Ball.MEDIUM, Ball.MEDIUM, Ball.MEDIUM }, p.ballsPlayer1);
+		Assert.Equal(new[] { Ball.SOFT, Ball.HARD, Ball.MEDIUM, Ball.MEDIUM, Ball.MEDIUM, Ball.SOFT }, p.ballsPlayer1);
 		Assert.Equal(Ball.SOFT, p.whiteBallType1);
 		Assert.Equal(Parameters.DificultyType.DIFICIL, p.dificultySelected);
 
@@ -140,12 +163,16 @@ public class MenuTests {
 	[Fact]
 	public void SwitchMessagesAndKeyStandInsDriveTheMenuAndTouchesAreDebounced() {
 		Play.Menu();
-		AudioSource press = Play.Find<AudioSource>("MainMenu");
+		AudioSource press = Play.Find<AudioSource>("Menus");
 		Play.Input("b1d", "b1s");
 		Assert.True(Active("MainMenuMain"));
 		Assert.True(Highlighted("QuickmatchButton"));
 		Play.Input("b1d", "b1u");
 		Assert.Equal("Press", press.lastOneShot.name);
+		Assert.Equal(1f, press.lastOneShotVolume);
+		// With the sound switched off the press is muted.
+		Play.Input("b1s", "b1s", "b1s", "b1s", "b1s", "b1l", "b1d", "b1u", "b1s");
+		Assert.Equal(0f, press.lastOneShotVolume);
 		press.lastOneShot = null;
 		// The second switch's first press silences the buttons' press sound and activates.
 		Play.Input("c");

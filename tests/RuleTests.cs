@@ -101,7 +101,7 @@ public class RuleTests {
 	[Fact]
 	public void ADrawnMatchGoesToATieBreakWonByTheColourOfTheClosestBall() {
 		// Two partials, as the settings button sets them.
-		GameController g = Dual(() => Play.Find<MainMenu>("MainMenu").ButtonNumParciales.ChangeText());
+		GameController g = Dual(() => Play.Find<MainMenu>("Menus").ButtonNumParciales.ChangeText());
 		// An end with no valid ball scores nothing; the last one ends the match at once.
 		End("rb");
 		g.CalculatePointsWon();

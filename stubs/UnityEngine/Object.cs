@@ -93,7 +93,13 @@ namespace UnityEngine {
 		public void SetActive(bool value) {
 			if (active == value) return;
 			active = value;
-			if (value && !Host.loading && activeInHierarchy) Host.AwakeTree(this);
+			if (value && !Host.loading && activeInHierarchy) {
+				// What opens shows its texts: the host hears of each as of a text change.
+				if (Host.TextChanged != null) {
+					foreach (UI.Text t in GetComponentsInChildren<UI.Text>(false)) if (t.text != "") Host.TextChanged(t);
+				}
+				Host.AwakeTree(this);
+			}
 		}
 
 		void Attach(Component c) {
