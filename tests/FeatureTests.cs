@@ -26,7 +26,7 @@ public class FeatureTests {
 			Host.Frame();
 		}
 		BocciaBall b = p.throwingBall;
-		PressWhen(() => Mathf.Abs(Mathf.DeltaAngle(b.directionArrow.rotation.eulerAngles.y, yaw())) < 0.9f, key);
+		PressWhen(() => Turn(b.directionArrow.rotation.eulerAngles.y, yaw()) < 0.9f, key);
 		if (angle > 0f) PressWhen(() => b.angleTr.rotation.eulerAngles.z >= angle, key);
 		PressWhen(() => b.forceMat.mainTextureOffset.x <= offset(), key);
 	}
@@ -46,7 +46,13 @@ public class FeatureTests {
 	// The arrow's yaw that sends the ball at target.
 	static float YawTo(BocciaBall b, Vector3 target) {
 		Vector3 v = b.transform.position - target;
-		return (Mathf.Atan2(v.x, v.z) * Mathf.Rad2Deg + 360f) % 360f;
+		return (MathF.Atan2(v.x, v.z) * Mathf.Rad2Deg + 360f) % 360f;
+	}
+
+	// The angle between two headings in degrees.
+	static float Turn(float a, float b) {
+		float d = Math.Abs(a - b) % 360f;
+		return Math.Min(d, 360f - d);
 	}
 
 	// Runs frames until done; each frame's move of a selector goes to inside or outside by where
@@ -56,7 +62,7 @@ public class FeatureTests {
 			Assert.True(i < 3000);
 			float v = value();
 			Host.Frame();
-			if (value() != -0.5f) (window(v) ? inside : outside).Add(Mathf.Abs(Mathf.DeltaAngle(v, value())));
+			if (value() != -0.5f) (window(v) ? inside : outside).Add(Turn(v, value()));
 			if (check != null) check(v);
 		}
 		Assert.NotEmpty(inside);
@@ -127,7 +133,7 @@ public class FeatureTests {
 		float[] row = new AnglesAndForcesMed().angles[0];
 		float step = -0.5f / par.forceStepDenom, k = p.forceScaleMin / step;
 		int i = (int)k;
-		float reach = Mathf.Lerp(row[i], row[i + 1], k - i), d = Vector3.Distance(new Vector3(jack.x, 0f, jack.z), new Vector3(b.transform.position.x, 0f, b.transform.position.z));
+		float reach = row[i] + (row[i + 1] - row[i]) * (k - i), d = Vector3.Distance(new Vector3(jack.x, 0f, jack.z), new Vector3(b.transform.position.x, 0f, b.transform.position.z));
 		Assert.True(Mathf.Abs(reach - d) < 0.5f, "reach " + reach + ", jack at " + d);
 		float fmin = p.forceScaleMin, opt = p.forceScaleOpt, fmax = p.forceScaleMax;
 		Assert.True(fmin < opt && opt < fmax);
@@ -208,7 +214,7 @@ public class FeatureTests {
 			Assert.True(bracket.gameObject.activeSelf);
 			Assert.Equal(titles[round], Play.Text("TournamentTittle"));
 			if (round == 0) {
-				Host.Run(1.5f);
+				Play.Run(1.5f);
 				// The player's match is won on its left; the bars of each match grow in the win colour.
 				Assert.Equal(Color.red, bracket.firstRound[0].leftBotImg.color);
 				Assert.True(bracket.firstRound[0].upLeftImg.gameObject.activeSelf);
@@ -251,7 +257,7 @@ public class FeatureTests {
 		// A red ball short of the jack.
 		Throw(p1, () => 95f, () => 0f, 315f);
 		Assert.True(Play.Until(() => g.nextPlayer == p2 && g.state == State.CHANGE_TURN_IN, 30f));
-		Host.Run(1f);
+		Play.Run(1f);
 		// One switch so far: switch 1 plays for player 2 too.
 		Play.Input("b1d");
 		Assert.Equal(PState.SELECTING_BALL, p2.state);
@@ -263,7 +269,7 @@ public class FeatureTests {
 		// Player 2 puts a blue ball by the jack with its own switch; player 1 is next.
 		Throw(p2, () => YawTo(p2.throwingBall, jack), () => -0.1f, 315f, "b2d");
 		Assert.True(Play.Until(() => g.nextPlayer == p1 && g.state == State.CHANGE_TURN_IN, 30f));
-		Host.Run(1f);
+		Play.Run(1f);
 		// On player 1's turn switch 2 does nothing, switch 1 plays.
 		Play.Input("b2d");
 		Assert.Equal(State.CHANGE_TURN_IN, g.state);

@@ -22,12 +22,12 @@ public class MatchTests {
 	// ball panel, ending on its continue button.
 	static void Dual(bool bc2, string balls1 = "k l") {
 		Lines("z k k k l " + (bc2 ? "k l" : "k k l") + " k k k k l " + balls1 + " k k k k l k l");
-		Host.Run(0.1f);
+		Play.Run(0.1f);
 		Assert.Equal("GameScene", Application.loadedLevelName);
 	}
 
 	static void Press(string line, float wait) {
-		Host.Run(wait);
+		Play.Run(wait);
 		Program.Feed(line);
 		Host.Frame();
 	}
@@ -109,7 +109,7 @@ public class MatchTests {
 		Press("b1d", 1f);
 		Assert.Equal(PState.SELECTING_FORCE, g.player1.state);
 		Assert.False(g.player1.angleSel.activeSelf);
-		Host.Run(7f);
+		Play.Run(7f);
 		Assert.Equal(PState.SELECTING_FORCE, g.player1.state);
 
 		Play.Menu();
@@ -121,17 +121,17 @@ public class MatchTests {
 		Assert.True(Play.Until(() => g.player1.state == PState.SELECTING_BALL_DIRECTION, 5f));
 		Assert.True(jack.directionArrow.gameObject.activeSelf);
 		float yaw = jack.directionArrow.rotation.eulerAngles.y;
-		Host.Run(1.5f);
+		Play.Run(1.5f);
 		Assert.NotEqual(yaw, jack.directionArrow.rotation.eulerAngles.y);
 		Press("b1d", 0f);
 		Assert.Equal(PState.SELECTING_ANGLE, g.player1.state);
 		Assert.True(g.player1.angleSel.activeSelf);
 		float pitch = jack.directionArrow.rotation.eulerAngles.x;
-		Host.Run(1.5f);
+		Play.Run(1.5f);
 		Assert.NotEqual(pitch, jack.directionArrow.rotation.eulerAngles.x);
 		Press("b1d", 0f);
 		Assert.Equal(PState.SELECTING_FORCE, g.player1.state);
-		Host.Run(0.8f);
+		Play.Run(0.8f);
 		Assert.True(jack.forceMat.mainTextureOffset.x < -0.05f);
 		Vector3 aim = (jack.directionTr.position - jack.directionArrow.position).normalized;
 		Press("b1d", 0f);
@@ -168,12 +168,12 @@ public class MatchTests {
 		float step = Play.Parameters.timeToChangeSelectedBall;
 		int[] shown = new int[4];
 		for (int i = 0; i < 4; i++) {
-			Host.Run(i == 0 ? step / 2 : step);
+			Play.Run(i == 0 ? step / 2 : step);
 			shown[i] = ui.indexBallSelection;
 			Assert.True(ui.arrayBallSelection[shown[i]].gameObject.activeSelf);
 		}
 		Assert.Equal(new int[] { 0, 1, 2, 0 }, shown);
-		Host.Run(2 * step - 0.6f);
+		Play.Run(2 * step - 0.6f);
 		BocciaBall soft = Throw("b1d", 1.5f, 0.8f);
 		Assert.Equal(BocciaBall.BallType.SOFT, soft.typeBall);
 		Assert.Equal(0, g.player1.softBalls);
@@ -186,7 +186,7 @@ public class MatchTests {
 		Press("click", 1f);
 		Assert.True(g.touchEnabled);
 		Assert.True(Play.Until(() => p2.state == PState.SELECTING_BALL, 5f));
-		Host.Run(2 * step);
+		Play.Run(2 * step);
 		Assert.False(Array.Exists(ui.arrayBallSelection, m => m.gameObject.activeSelf));
 		Press("click SoftOption", 0.6f);
 		Assert.Equal(PState.SELECTING_BALL, p2.state);
@@ -214,7 +214,7 @@ public class MatchTests {
 		Assert.Equal(PState.RENOUNCING, g.player1.state);
 		Assert.True(ui.ballRenounceUI.activeSelf);
 		Assert.True(ui.noRenounceUI.activeSelf);
-		Host.Run(1.5f * step);
+		Play.Run(1.5f * step);
 		Assert.True(ui.yesRenounceUI.activeSelf);
 		Press("b1d", 0f);
 		Assert.Equal(PState.FINISHED, g.player1.state);

@@ -185,9 +185,9 @@ public class MenuTests {
 		Assert.True(Active("selectBall"));
 		// A second touch within half a second is ignored, a later one counts.
 		Program.Feed("click Ball1");
-		Host.Run(0.2f);
+		Play.Run(0.2f);
 		Program.Feed("click Ball1");
-		Host.Run(0.4f);
+		Play.Run(0.4f);
 		Assert.Equal(Loc("Loc.BlandaText"), BallText("Ball1"));
 		Play.Input("click Ball1");
 		Assert.Equal(Loc("Loc.DuraText"), BallText("Ball1"));

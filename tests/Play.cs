@@ -25,8 +25,14 @@ static class Play {
 	public static void Input(params string[] lines) {
 		foreach (string line in lines) {
 			Program.Feed(line);
-			Host.Run(0.6f);
+			Run(0.6f);
 		}
+	}
+
+	// Runs frames until the given time has passed.
+	public static void Run(float seconds) {
+		float end = Time.time + seconds - Time.deltaTime / 2f;
+		while (Time.time < end) Host.Frame();
 	}
 
 	public static bool Until(Func<bool> done, float seconds) {
@@ -60,7 +66,7 @@ static class Play {
 			Pick(avatar);
 			Pick(0);
 		}
-		Host.Run(0.1f);
+		Run(0.1f);
 	}
 
 	static void Pick(int index) {
@@ -71,6 +77,6 @@ static class Play {
 	// From the start of a match until the player whose turn it is waits for the first press.
 	public static void ToFirstTurn() {
 		Assert.True(Until(() => Game.state == GameController.GameState.CHANGE_TURN_IN, 15f));
-		Host.Run(1f);
+		Run(1f);
 	}
 }

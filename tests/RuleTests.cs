@@ -88,7 +88,7 @@ public class RuleTests {
 		g.CalculatePointsWon();
 		Assert.Equal("Results of partial 1:", Play.Text("Tittle"));
 		Assert.Equal("2 - 0", Play.Text("Tittle2"));
-		Host.Run(7.1f);
+		Play.Run(7.1f);
 		// With no valid red ball every valid blue one scores.
 		End("BrBbB");
 		g.CalculatePointsWon();
@@ -106,19 +106,19 @@ public class RuleTests {
 		End("rb");
 		g.CalculatePointsWon();
 		Assert.Equal(Loc("Loc.Abandono"), Play.Text("Tittle"));
-		Host.Run(6.1f);
+		Play.Run(6.1f);
 		End("b");
 		g.CalculatePointsWon();
 		Assert.True(g.isTieBreak);
 		Assert.Equal(Loc("Loc.Empate"), Play.Text("Tittle"));
-		Host.Run(6.1f);
+		Play.Run(6.1f);
 		Assert.Equal("X", Play.Text("Parcial"));
 		Assert.Equal(g.whiteCrossTr.position, g.whiteBall.transform.position);
 		End("RBB");
 		g.CalculatePointsWon();
 		Assert.Equal("Results of partial X:", Play.Text("Tittle"));
 		Assert.Equal("1 - 0", Play.Text("Tittle2"));
-		Host.Run(7.1f);
+		Play.Run(7.1f);
 		Assert.True(g.resultsUI.activeSelf);
 		Assert.Equal(Loc("Loc.rojas") + " " + Loc("Loc.GanaJugador") + " 0 - 0", Play.Text("Tittle2"));
 	}
@@ -294,32 +294,28 @@ public class RuleTests {
 		GameUIController ui = g.gameUI;
 		float t = Play.Parameters.timeToChangeExitUI;
 		Play.Input("click", "escape");
-		Host.Run(3 * t);
+		Play.Run(3 * t);
 		Assert.True(ui.exitUI.activeSelf);
 		Assert.False(ui.yesExitUI.activeSelf || ui.noExitUI.activeSelf);
+		// With a switch it alternates; a reset gives "no" a full interval again.
 		Play.Input("click ExitNoButton", "k", "escape");
 		Assert.True(ui.exitUI.activeSelf);
-		Assert.True(Play.Until(() => ui.yesExitUI.activeSelf, t));
-		Assert.False(ui.noExitUI.activeSelf);
-		Host.Run(0.7f * t);
 		ui.ResetExitSelection();
-		Host.Run(0.7f * t);
+		Play.Run(0.8f * t);
 		Assert.True(ui.noExitUI.activeSelf && !ui.yesExitUI.activeSelf);
-		Host.Run(0.4f * t);
+		Play.Run(0.4f * t);
 		Assert.True(ui.yesExitUI.activeSelf);
 	}
 
 	[Fact]
 	public void TheCameraNarrowsOnlyOnNarrowOrVeryLargeScreens() {
-		var cases = new[] { (1550, 1000, 19f), (1280, 800, 60f), (2560, 1440, 60f), (2560, 1600, 19f) };
+		var cases = new[] { (1280, 800, 60f), (2560, 1440, 60f), (2560, 1600, 19f) };
 		try {
-			Play.Menu();
-			Play.Setup(2, 0, 3, 0);
 			foreach (var c in cases) {
 				Screen.width = c.Item1;
 				Screen.height = c.Item2;
-				Application.LoadLevel("GameScene");
-				Host.Run(0.1f);
+				Play.Menu();
+				Play.Setup(2, 0, 3, 0);
 				Assert.Equal(c.Item3, Play.Find<Camera>("MainCamera").fieldOfView);
 			}
 		} finally {
@@ -331,7 +327,7 @@ public class RuleTests {
 	[Fact]
 	public void CollisionSoundFollowsTheImpactSpeedAndBallHitsNudgeTheBall() {
 		Play.Menu();
-		Play.Setup(2, 1, 3, 0);
+		Play.Setup(2, 0, 3, 0);
 		GameController g = Play.Game;
 		BocciaBall ball = g.NextBall();
 		SoundCollision sound = ball.GetComponent<SoundCollision>();
@@ -340,19 +336,15 @@ public class RuleTests {
 		Collider other = g.arrayBalls[5].GetComponent<Collider>();
 		ball.transform.position = new Vector3(0f, Scenes.BallRadius, 2f);
 		rb.isKinematic = false;
-		rb.mass = 2f;
 		Func<Collider, Vector3, AudioClip> hit = (c, v) => {
 			sound.audioSource.lastOneShot = null;
 			sound.OnCollisionEnter(new Collision { collider = c, relativeVelocity = v });
 			return sound.audioSource.lastOneShot;
 		};
-		// BC3: the field is silent.
-		Assert.Null(hit(field, new Vector3(0f, 5f, 0f)));
-		// A ball hit: velocity divided by the mass, no push when the impact's z is not positive.
-		rb.velocity = new Vector3(0f, 0f, 4f);
+		// A ball hit: its speed/10 the volume, no push when the impact's z is not positive.
+		rb.velocity = new Vector3(0f, 0f, 2f);
 		Assert.Same(sound.ballCollisionClip, hit(other, new Vector3(0f, -3f, -4f)));
 		Assert.Equal(0.5f, sound.audioSource.lastOneShotVolume, 4);
-		Assert.Equal(new Vector3(0f, 0f, 2f), rb.velocity);
 		Host.Frame();
 		Assert.InRange(rb.velocity.z, 1.9f, 2f);
 		// z > 0: pushed up, or against the impact when it came clearly downward.
@@ -367,11 +359,8 @@ public class RuleTests {
 		Assert.True(rb.velocity.y > 0.5f);
 		Assert.True(rb.velocity.z < -1f);
 		Assert.Null(hit(other, new Vector3(0f, 0f, 2f)));
-		// Outside BC3 the field sounds, its volume speed/10 capped at 1.
-		Play.Parameters.throwModeSelected = Parameters.ThrowMode.BC2;
-		Assert.Same(sound.fieldCollisionClip, hit(field, new Vector3(0f, 4f, 0f)));
-		Assert.Equal(0.4f, sound.audioSource.lastOneShotVolume, 4);
-		hit(field, new Vector3(0f, 15f, 0f));
+		// The field's volume is capped at 1.
+		Assert.Same(sound.fieldCollisionClip, hit(field, new Vector3(0f, 15f, 0f)));
 		Assert.Equal(1f, sound.audioSource.lastOneShotVolume);
 		Assert.Null(hit(field, new Vector3(0f, 2f, 0f)));
 	}

@@ -41,7 +41,7 @@ namespace UnityEngine {
 			scenes[name] = build;
 		}
 
-		// Starts over with no objects, no timers and the clock at zero.
+		// Starts over with no objects, no timers and the clock at zero: every job's test starts from it.
 		public static void Reset() {
 			foreach (GameObject go in objects.ToArray()) go.DestroyNow();
 			objects.Clear();
@@ -156,12 +156,6 @@ namespace UnityEngine {
 			}
 		}
 
-		// Runs frames until the given time has passed.
-		public static void Run(float seconds) {
-			float end = Time.time + seconds - Time.deltaTime / 2f;
-			while (Time.time < end) Frame();
-		}
-
 		static void RunTimers() {
 			while (true) {
 				PendingInvoke next = null;
@@ -247,10 +241,7 @@ namespace UnityEngine {
 	}
 
 	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow
+		Return = 13, Escape = 27, Space = 32, C = 99, J = 106, K, L, Z = 122
 	}
 
 	public static class Input {
@@ -279,6 +270,7 @@ namespace UnityEngine {
 	public static class Random {
 		static System.Random rng = new System.Random();
 
+		// The job tests seed it to play the same run each time.
 		public static int seed {
 			set { rng = new System.Random(value); }
 		}
