@@ -437,6 +437,7 @@ public class BocciaBallCalc : MonoBehaviour {
 		angleTr.rotation = Quaternion.Euler(0, 0, minAngleRotation + 0.2f);
 		angleSel.SetActive(false);
 		rotationAngleDir = rotationDirection = 1;
+		rotateDirectionVelocity = player.gameCtrl.parameters.directionRotationVelocity;
 		// -1 makes the force bar start moving toward stronger (more negative) offsets.
 		forceSelectionDir = -1;
 	}

@@ -95,7 +95,7 @@ public class GameController : MonoBehaviour {
 		if (objSoundControllers.Length > 1) {
 			foreach (GameObject g in objSoundControllers) {
 				if(!g.GetComponent<AudioController>().iAmTheFirst){
-					Destroy(g);
+					DestroyImmediate(g);
 				}
 			}
 		}
@@ -1038,7 +1038,7 @@ public class GameController : MonoBehaviour {
 				for (int i = 0; i < orderedBBallsByDistance.Count; i++) {
 					bothBalls = (BocciaBall)orderedBBallsByDistance [i];
 					distance = Vector2.Distance (new Vector2 (bothBalls.transform.position.x, bothBalls.transform.position.z), new Vector2 (originPos.x, originPos.z));
-					if (distance <= whiteBall.GetComponent<SphereCollider> ().radius) {
+					if (distance <= whiteBall.GetComponent<SphereCollider> ().radius * 2) {
 						salir = false;
 						originPos = new Vector3 (	bothBalls.transform.position.x,
 							whiteBall.GetComponent<SphereCollider>().radius+0.1f,

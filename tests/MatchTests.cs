@@ -278,6 +278,8 @@ public class MatchTests {
 		Assert.Equal("Player 2 turn", Play.Text("NewTurnText"));
 		Assert.True(g.player2.hasToThrowWhiteBall);
 		Assert.False(g.player1.hasToThrowWhiteBall);
+		// The jack waits in its new thrower's box.
+		Assert.Equal(g.player2.spawnBallPoint.position, g.whiteBall.transform.position);
 		Assert.Same(g.whiteBall, Throw("b2d", 1.5f, 0.8f));
 		Assert.Same(g.player2, Next());
 		Assert.True(g.isWhiteBallInArea);
