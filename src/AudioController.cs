@@ -88,8 +88,9 @@ public class AudioController : MonoBehaviour
 
         if (parameters.musicOn) 
         {
-            // Turning music off only zeroes the volume; the clip keeps playing.
+            // Turning music off zeroes the volume and stops a fade-in; the clip keeps playing.
             musicSource.volume = 0f;
+            isFadeIn = false;
         } 
         else 
         {

@@ -40,7 +40,7 @@ public class LocalizationScript : MonoBehaviour {
 
         using (StreamReader streamReader = new StreamReader("/" + this.rootPath + "/Language." + lang + ".resx"))
         {
-            SmartLocalization.LanguageManager.Instance.ChangeLanguageWithData(streamReader.ReadToEnd(), "es-ES");
+            SmartLocalization.LanguageManager.Instance.ChangeLanguageWithData(streamReader.ReadToEnd(), lang);
         }
         LoadLocalizedImg(lang);
     }
@@ -48,7 +48,7 @@ public class LocalizationScript : MonoBehaviour {
     void LoadLocalizedImg(string lang)
     {
         //Miramos que cree la carpeta
-        FileInfo fi = new FileInfo("/" + rootPath + "/" + lang);
+        FileInfo fi = new FileInfo("/" + rootPath + "/" + lang + "/");
         fi.Directory.Create();
 
         //Recorremos todas las sprites

@@ -214,7 +214,7 @@ public class MenuTests {
 				.Replace("<value>Settings</value>", "<value>Options</value>"));
 			Play.Input("click LocalizationButton");
 			Assert.Equal("Options", LanguageManager.Instance.GetTextValue("Loc.Ajustes"));
-			Assert.Equal("es-ES", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+			Assert.Equal("en", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
 			Play.Input("click AjustesButton");
 			Assert.Equal("Options", Play.Text("AjustesTittle"));
 		} finally {
