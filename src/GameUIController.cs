@@ -879,9 +879,7 @@ public class GameUIController : MonoBehaviour {
 			if(gameCtrl.android.sceneType == AndroidController.SceneType.SCORES){
 				ExecuteEvents.Execute (resultsButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerDownHandler);
 			}else{
-				// Outside the scores screen, the press always goes to the first tournament button,
-				// whichever one is selected.
-				ExecuteEvents.Execute (tournamentButtons[0].gameObject, pointer, ExecuteEvents.pointerDownHandler);
+				ExecuteEvents.Execute (tournamentButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerDownHandler);
 			}
 		}
 	}

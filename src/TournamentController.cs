@@ -59,20 +59,21 @@ public class TournamentController : MonoBehaviour {
 	}
 
 	public void Clear(){
-		for (int i=1;i<firstRound.Length;i++){
+		for (int i=0;i<firstRound.Length;i++){
 			firstRound[i].Clear();
 		}
-		for (int i=1;i<seccondRound.Length;i++){
+		for (int i=0;i<seccondRound.Length;i++){
 			seccondRound[i].Clear();
 		}
-		for (int i=1;i<thirdRound.Length;i++){
+		for (int i=0;i<thirdRound.Length;i++){
 			thirdRound[i].Clear();
 		}
-		for (int i=1;i<fourthRound.Length;i++){
+		for (int i=0;i<fourthRound.Length;i++){
 			fourthRound[i].Clear();
 		}
 		for (int i=0;i<names.Length;i++){
 			names[i].color = Color.black;
 		}
+		rounds = 0;
 	}
 }

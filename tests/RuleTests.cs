@@ -286,6 +286,13 @@ public class RuleTests {
 		Assert.Same(name("Name4"), Play.Find<UTournament>("Match2_0").rightName);
 		foreach (string loser in new[] { "Name5", "Name6", "Name8", "Name7" }) Assert.True(name(loser).color == grey, loser);
 		Assert.False(name("Name4").color == grey);
+		// A cleared bracket plays again from the first round.
+		TournamentController bracket = Play.Game.tournamentUI;
+		bracket.ShowRound(1);
+		bracket.ShowRound(2);
+		bracket.Clear();
+		bracket.ShowRound(1);
+		Assert.Equal(Loc("Loc.Cuartos"), bracket.tittle.text);
 	}
 
 	[Fact]
