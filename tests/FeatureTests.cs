@@ -7,7 +7,7 @@ using Xunit;
 using State = GameController.GameState;
 using PState = Player.PlayerState;
 
-// Jobs 15-23: the computer, the avatar help, timers, tournament, dual play, the exit dialog,
+// The computer, the avatar help, timers, tournament, dual play, the exit dialog,
 // collision sounds, the camera and the launch precalculation, played through the start's scenes.
 public class FeatureTests {
 	// A user watching the screen: waits until ready, then the press.

@@ -5,7 +5,7 @@ using Xunit;
 using State = GameController.GameState;
 using PState = Player.PlayerState;
 
-// Jobs 8-14: a match as the user plays it, through the menu, switches and touches.
+// A match as the user plays it, through the menu, switches and touches.
 public class MatchTests {
 	static GameController G { get { return Play.Game; } }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The rules, branches and error paths the jobs rest on: the state is set up through the start's
+// The rules, branches and error paths a game rests on: the state is set up through the start's
 // scenes, then the game's own public methods are driven where a flow can't reach a branch simply.
 public class RuleTests {
 	static string Loc(string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }

@@ -41,7 +41,7 @@ namespace UnityEngine {
 			scenes[name] = build;
 		}
 
-		// Starts over with no objects, no timers and the clock at zero: every job's test starts from it.
+		// Starts over with no objects, no timers and the clock at zero: every test starts from it.
 		public static void Reset() {
 			foreach (GameObject go in objects.ToArray()) go.DestroyNow();
 			objects.Clear();
@@ -270,7 +270,7 @@ namespace UnityEngine {
 	public static class Random {
 		static System.Random rng = new System.Random();
 
-		// The job tests seed it to play the same run each time.
+		// The tests seed it to play the same run each time.
 		public static int seed {
 			set { rng = new System.Random(value); }
 		}
@@ -289,7 +289,7 @@ namespace UnityEngine {
 	public enum SystemLanguage { English = 10, Spanish = 34 }
 
 	public static class Application {
-		// The scene last loaded: the tests of jobs 3, 14, 18, 19 and 20 read it.
+		// The scene last loaded: the tests read it.
 		public static string loadedLevelName;
 		public static int loadedLevel { get { return 0; } }
 		// Where the game's data lies: its Resources folder is read from here.

@@ -35,7 +35,7 @@ namespace UnityEngine {
 
 		public Material() { name = ""; }
 
-		// What the material shows: job 16's test reads it for the gauge textures.
+		// What the material shows: the avatar help's test reads it for the gauge textures.
 		public Texture mainTexture {
 			get { return GetTexture("_MainTex"); }
 		}
@@ -84,8 +84,7 @@ namespace UnityEngine {
 		public bool loop;
 		public float volume = 1f;
 		public bool isPlaying;
-		// The last clip PlayOneShot was given, and the volume it played at: the tests of jobs 6, 12
-		// and 21 read them.
+		// The last clip PlayOneShot was given, and the volume it played at: the tests read them.
 		public AudioClip lastOneShot;
 		public float lastOneShotVolume;
 
@@ -146,7 +145,7 @@ namespace UnityEngine {
 
 	public class Animation : Behaviour {
 		public AnimationClip clip;
-		// Job 22's test reads it.
+		// The camera's test reads it.
 		public bool isPlaying;
 
 		public bool Play() {
