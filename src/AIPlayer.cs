@@ -59,16 +59,16 @@ public class AIPlayer : Player
     {
         //Calculate the angle
 
-        Vector3 holeTransformPos = gameCtrl.whiteBall.transform.position;
+        Vector3 whiteBallPos = gameCtrl.whiteBall.transform.position;
         // Gravity is read but unused; the launch speed formula uses its own constant instead.
         float gravity = Physics.gravity.magnitude;
 
-        Vector3 holeXZPos = new Vector3(holeTransformPos.x, 0, holeTransformPos.z);
+        Vector3 whiteBallXZPos = new Vector3(whiteBallPos.x, 0, whiteBallPos.z);
         Vector3 throwingBallPos = new Vector3(throwingBall.transform.position.x, 0, throwingBall.transform.position.z);
 
-        float dist = Vector3.Distance(holeXZPos, throwingBallPos);
+        float dist = Vector3.Distance(whiteBallXZPos, throwingBallPos);
         // Positive when the thrower sits higher than the target ball.
-        float verticalDeltaPos = throwingBall.transform.position.y - holeTransformPos.y; // we assume the ground is the 0 of this reference
+        float verticalDeltaPos = throwingBall.transform.position.y - whiteBallPos.y; // we assume the ground is the 0 of this reference
 
         float mass = throwingBall.rigidbody.mass;
 
@@ -79,14 +79,14 @@ public class AIPlayer : Player
         float velocity = 1 / Mathf.Cos(initialAngleRad) * Mathf.Sqrt(1.75f * Mathf.Pow(dist, 2) / (dist * Mathf.Tan(initialAngleRad) + verticalDeltaPos));
 
         //Calculates the 3D Vector local to the world coordinates with y being vertical
-        //botx is the vector to get to the ball from
-        Vector3 botx = new Vector3(0, velocity * Mathf.Sin(initialAngleRad), velocity * Mathf.Cos(initialAngleRad));
+        //launchVelocity is the vector to get to the ball from
+        Vector3 launchVelocity = new Vector3(0, velocity * Mathf.Sin(initialAngleRad), velocity * Mathf.Cos(initialAngleRad));
 
         //Calculates the direction to get rotado the vector to shoot to the position indicated
-        float angle = Vector3.Angle(Vector3.forward, holeXZPos - (throwingBallPos));
+        float angle = Vector3.Angle(Vector3.forward, whiteBallXZPos - (throwingBallPos));
 
         // Rotates the launch vector around the vertical axis toward the target.
-        Vector3 rotatedTrajectory = Quaternion.AngleAxis(angle, Vector3.up) * botx;
+        Vector3 rotatedTrajectory = Quaternion.AngleAxis(angle, Vector3.up) * launchVelocity;
 
 
         //VISUAL CALCULATE OF THE ANGLE
@@ -99,7 +99,7 @@ public class AIPlayer : Player
 
         // The bar rotates about the forward axis by the negative launch elevation, offset by the
         // error.
-        angleRotation = Quaternion.AngleAxis(-Vector3.Angle(Vector3.forward, botx) + errorAngle, Vector3.forward);
+        angleRotation = Quaternion.AngleAxis(-Vector3.Angle(Vector3.forward, launchVelocity) + errorAngle, Vector3.forward);
 
 
         //CALCULATE OF THE FORCE
@@ -228,10 +228,10 @@ public class AIPlayer : Player
     private void VisualSelectBall()
     {
         //Calculo distancia y direccion
-        Vector3 holeTransformPos = gameCtrl.whiteBall.transform.position;
-        Vector3 holeXZPos = new Vector3(holeTransformPos.x, 0, holeTransformPos.z);
+        Vector3 whiteBallPos = gameCtrl.whiteBall.transform.position;
+        Vector3 whiteBallXZPos = new Vector3(whiteBallPos.x, 0, whiteBallPos.z);
         Vector3 throwingBallPos = new Vector3(throwingBall.transform.position.x, 0, throwingBall.transform.position.z);
-        float dist = Vector3.Distance(holeXZPos, throwingBallPos);
+        float dist = Vector3.Distance(whiteBallXZPos, throwingBallPos);
 
         int num = 1;
         // Farther targets push the choice toward higher options; 8 or more forces option 3.

@@ -374,8 +374,8 @@ public class GameController : MonoBehaviour {
 			}
 		}else{
 
-			string ballType = ((BocciaBall)orderedBBallsByDistance[countInvalid]).tag;
-			winnerIsRed = ballType == "Red";
+			string ballColor = ((BocciaBall)orderedBBallsByDistance[countInvalid]).tag;
+			winnerIsRed = ballColor == "Red";
 			Material auxMat;
 			if(winnerIsRed){
 				auxMat = materialRedWin;
@@ -391,7 +391,7 @@ public class GameController : MonoBehaviour {
 				// points.
 				for (int i = countInvalid + 1; i < orderedBBallsByDistance.Count; i++) {
 					bbAux = ((BocciaBall)orderedBBallsByDistance [i]);
-					if (bbAux.tag == ballType) {
+					if (bbAux.tag == ballColor) {
 						if (!bbAux.isInvalid) {
 							bbAux.renderer.material = auxMat;
 							count++;
@@ -1030,19 +1030,19 @@ public class GameController : MonoBehaviour {
 		// by two radii plus a margin until no ball sits on that spot.
 		if (bb.isWhiteBall) {
 			Vector3 originPos = whiteCrossTr.position;
-			BocciaBall bothBalls;
+			BocciaBall placedBall;
 			bool salir = false;
 			float distance;
 			while (!salir) {
 				salir = true;
 				for (int i = 0; i < orderedBBallsByDistance.Count; i++) {
-					bothBalls = (BocciaBall)orderedBBallsByDistance [i];
-					distance = Vector2.Distance (new Vector2 (bothBalls.transform.position.x, bothBalls.transform.position.z), new Vector2 (originPos.x, originPos.z));
+					placedBall = (BocciaBall)orderedBBallsByDistance [i];
+					distance = Vector2.Distance (new Vector2 (placedBall.transform.position.x, placedBall.transform.position.z), new Vector2 (originPos.x, originPos.z));
 					if (distance <= whiteBall.GetComponent<SphereCollider> ().radius * 2) {
 						salir = false;
-						originPos = new Vector3 (	bothBalls.transform.position.x,
+						originPos = new Vector3 (	placedBall.transform.position.x,
 							whiteBall.GetComponent<SphereCollider>().radius+0.1f,
-							bothBalls.transform.position.z + whiteBall.GetComponent<SphereCollider>().radius*2 + 0.03f);
+							placedBall.transform.position.z + whiteBall.GetComponent<SphereCollider>().radius*2 + 0.03f);
 						break;
 					}
 				}

@@ -127,7 +127,7 @@ public class GameUIController : MonoBehaviour {
 
 	protected float auxTimer;
 
-	private Button aux;
+	private Button releasedButton;
 
 	void Start(){
 
@@ -523,10 +523,8 @@ public class GameUIController : MonoBehaviour {
 	// ---------------- ACTUALIZACIONES DE UI --------------------
 
 	private void SetUISingleBall(BocciaBall.BallType typeBall, int index, bool isRed){
-		// The name oppBallsType notwithstanding, this is the type array for the same side as
-		// uiBalls.
 		Image [] uiBalls = (isRed ? redUsedBalls : blueUsedBalls);
-		BocciaBall.BallType [] oppBallsType = (isRed ? redUsedBallsType : blueUsedBallsType);
+		BocciaBall.BallType [] usedBallsType = (isRed ? redUsedBallsType : blueUsedBallsType);
 
 		string path = "";
 		
@@ -555,7 +553,7 @@ public class GameUIController : MonoBehaviour {
 		// The "Unused" tag marks the slot as available for UseBallType and BallOut. A BC2 ball
 		// keeps its old sprite but still has its tag and type reset.
 		uiBalls [index].tag = "Unused";
-		oppBallsType [index] = typeBall;
+		usedBallsType [index] = typeBall;
 
 		// Desactiva el overlay (la crucecilla que indica que la bola no se puede usar)
 		Image [] images = uiBalls[index].gameObject.GetComponentsInChildren<Image>(true);
@@ -864,10 +862,10 @@ public class GameUIController : MonoBehaviour {
 	}
 
 
-	public void wat(){
+	public void ResetReleasedButton(){
 		// This runs 0.05 seconds after the simulated exit and forces the left button back to its
-		// Normal state. It depends on aux being set just before.
-		aux.GetComponent<Animator>().SetTrigger("Normal");
+		// Normal state. It depends on releasedButton being set just before.
+		releasedButton.GetComponent<Animator>().SetTrigger("Normal");
 	}
 
 	// ---------- Interaccion con el big button --------------
@@ -891,8 +889,8 @@ public class GameUIController : MonoBehaviour {
 				ExecuteEvents.Execute (resultsButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerUpHandler);
 				// Simula sacarlo del todo para que no se vea resaltado
 				ExecuteEvents.Execute (resultsButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerExitHandler);
-				aux = resultsButtons[buttonSelected];
-				Invoke("wat", 0.05f);
+				releasedButton = resultsButtons[buttonSelected];
+				Invoke("ResetReleasedButton", 0.05f);
 			}
 			// Simula entrar en el siguiente
 			buttonSelected = (buttonSelected + 1)%resultsButtons.Length; 
@@ -903,8 +901,8 @@ public class GameUIController : MonoBehaviour {
 				ExecuteEvents.Execute (tournamentButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerUpHandler);
 				// Simula sacarlo del todo para que no se vea resaltado
 				ExecuteEvents.Execute (tournamentButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerExitHandler);
-				aux = tournamentButtons[buttonSelected];
-				Invoke("wat", 0.05f);
+				releasedButton = tournamentButtons[buttonSelected];
+				Invoke("ResetReleasedButton", 0.05f);
 			}
 			// Simula entrar en el siguiente
 			buttonSelected = (buttonSelected + 1)%tournamentButtons.Length; 

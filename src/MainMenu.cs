@@ -1267,10 +1267,10 @@ public class MainMenu : MonoBehaviour {
                     ExecuteEvents.Execute(currentButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerUpHandler);
                     
                     ExecuteEvents.Execute(currentButtons[buttonSelected].gameObject, pointer, ExecuteEvents.pointerExitHandler);
-                    // The released button is kept so wat can return it to its normal look 0.05 s
-                    // later, after the exit event has run.
-                    aux = currentButtons[buttonSelected];
-                    Invoke("wat", 0.05f);
+                    // The released button is kept so ResetReleasedButton can return it to its normal look
+                    // 0.05 s later, after the exit event has run.
+                    releasedButton = currentButtons[buttonSelected];
+                    Invoke("ResetReleasedButton", 0.05f);
                 }
                 // Each release moves the highlight to the next button, wrapping; from -1 it starts
                 // at 0.
@@ -1282,11 +1282,11 @@ public class MainMenu : MonoBehaviour {
         }
     }
 
-    Button aux;
+    Button releasedButton;
 
-    public void wat()
+    public void ResetReleasedButton()
     {
-        aux.GetComponent<Animator>().SetTrigger("Normal");
+        releasedButton.GetComponent<Animator>().SetTrigger("Normal");
     }
     
 
