@@ -312,7 +312,7 @@ public class GameController : MonoBehaviour {
 		if (isEmpiezaP1) {
 			// Six is the per-player ball limit; once a player has thrown six, the turn passes to
 			// the other player whatever the distances.
-			if(player1.numBallsThrown >= 6){
+			if(player1.numBallsThrown >= Parameters.MAX_THROWS){
 				playerTurn = player2.numPlayer;
 				state = GameState.PLAYER2_TURN;
 				nextPlayer = player2;
@@ -322,7 +322,7 @@ public class GameController : MonoBehaviour {
 				gameUI.ChangeTurn(1);
 			}
 		} else {
-			if (player2.numBallsThrown >= 6){
+			if (player2.numBallsThrown >= Parameters.MAX_THROWS){
 				playerTurn = player1.numPlayer;
 				state = GameState.PLAYER1_TURN;
 				nextPlayer = player1;
@@ -775,8 +775,8 @@ public class GameController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// When a player's time runs out, the ball in hand is voided and the count is set to 6, so the
-	/// turn logic treats that player as finished.
+	/// When a player's time runs out, the ball in hand is voided and the count is set to MAX_THROWS,
+	/// so the turn logic treats that player as finished.
 	/// </summary>
 	public void TimerStop(int player){
 		if (player == 1) {
@@ -784,7 +784,7 @@ public class GameController : MonoBehaviour {
 				player1.throwingBall.gameObject.SetActive (false);
 				player1.throwingBall.isInvalid = true;
 			}
-			player1.numBallsThrown = 6;
+			player1.numBallsThrown = Parameters.MAX_THROWS;
 			gameUI.TimeOut ();
 			player1.RenounceBallsLeft ();
 		} else {
@@ -792,7 +792,7 @@ public class GameController : MonoBehaviour {
 				player2.throwingBall.gameObject.SetActive (false);
 				player2.throwingBall.isInvalid = true;
 			}
-			player2.numBallsThrown = 6;
+			player2.numBallsThrown = Parameters.MAX_THROWS;
 			gameUI.TimeOut ();
 			player2.RenounceBallsLeft ();
 		}
@@ -1145,7 +1145,7 @@ public class GameController : MonoBehaviour {
 	public void SetPlayerAsAI(int player){
 		// The computer gets six balls, each chosen at random as hard, medium or soft, and a random
 		// jack type.
-		parameters.ballsComputer = new BocciaBall.BallType[6];
+		parameters.ballsComputer = new BocciaBall.BallType[Parameters.MAX_THROWS];
 		int ballTypeNum;
 		for (int i = 0; i < parameters.ballsComputer.Length; i++) {
 			ballTypeNum = UnityEngine.Random.Range (0, 3);

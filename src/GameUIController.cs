@@ -165,8 +165,8 @@ public class GameUIController : MonoBehaviour {
 		// ---------- Resto -------------
 
 		pointer = new PointerEventData(EventSystem.current);
-		redUsedBallsType = new BocciaBall.BallType[6];
-		blueUsedBallsType = new BocciaBall.BallType[6];
+		redUsedBallsType = new BocciaBall.BallType[Parameters.MAX_THROWS];
+		blueUsedBallsType = new BocciaBall.BallType[Parameters.MAX_THROWS];
 
 		// The starting offsets are stored once so that SetUIRounds always measures from the layout
 		// set in the editor, not from an offset it already changed.
@@ -569,7 +569,7 @@ public class GameUIController : MonoBehaviour {
 
 		// Exactly 6 slots per side are filled. The used-ball arrays and the parameter ball lists
 		// must each hold at least 6 entries.
-		for(int i = 0; i < 6; i++){
+		for(int i = 0; i < Parameters.MAX_THROWS; i++){
 			// Reactiva todas las bolas
 			redUsedBalls[i].gameObject.SetActive(true);
 			blueUsedBalls[i].gameObject.SetActive(true);

@@ -1082,7 +1082,7 @@ public class MainMenu : MonoBehaviour {
 
 	void SelectedBalls(bool forPlayer1)
 	{
-        BocciaBall.BallType[] bts = new BocciaBall.BallType[6];
+        BocciaBall.BallType[] bts = new BocciaBall.BallType[Parameters.MAX_THROWS];
 
         for (int i = 0; i < bts.Length; i++)
         {
