@@ -60,17 +60,12 @@ public class AIPlayer : Player
         //Calculate the angle
 
         Vector3 whiteBallPos = gameCtrl.whiteBall.transform.position;
-        // Gravity is read but unused; the launch speed formula uses its own constant instead.
-        float gravity = Physics.gravity.magnitude;
-
         Vector3 whiteBallXZPos = new Vector3(whiteBallPos.x, 0, whiteBallPos.z);
         Vector3 throwingBallPos = new Vector3(throwingBall.transform.position.x, 0, throwingBall.transform.position.z);
 
         float dist = Vector3.Distance(whiteBallXZPos, throwingBallPos);
         // Positive when the thrower sits higher than the target ball.
         float verticalDeltaPos = throwingBall.transform.position.y - whiteBallPos.y; // we assume the ground is the 0 of this reference
-
-        float mass = throwingBall.rigidbody.mass;
 
         float initialAngleRad = initialAngle * Mathf.Deg2Rad;
 
@@ -81,13 +76,6 @@ public class AIPlayer : Player
         //Calculates the 3D Vector local to the world coordinates with y being vertical
         //launchVelocity is the vector to get to the ball from
         Vector3 launchVelocity = new Vector3(0, velocity * Mathf.Sin(initialAngleRad), velocity * Mathf.Cos(initialAngleRad));
-
-        //Calculates the direction to get rotado the vector to shoot to the position indicated
-        float angle = Vector3.Angle(Vector3.forward, whiteBallXZPos - (throwingBallPos));
-
-        // Rotates the launch vector around the vertical axis toward the target.
-        Vector3 rotatedTrajectory = Quaternion.AngleAxis(angle, Vector3.up) * launchVelocity;
-
 
         //VISUAL CALCULATE OF THE ANGLE
 

@@ -16,7 +16,7 @@ public class CameraController : MonoBehaviour
 		LookAt = true;
 		transform.parent.position 	 = CameraPositions[CameraType];
 		transform.parent.rotation 	 = Quaternion.Euler(CameraRotations[CameraType]);
-		float ratio = (float)Screen.width / (float)Screen.height;
+		float ratio = (float)Screen.width / Screen.height;
 		// Field of view drops to 19 when the aspect is at most 1.55, as on 1024x768 (1.33), or the
 		// screen is 2560x1600 or larger, whose 1.6 ratio the first test misses.
 		if (ratio <= 1.55f || (2560<=Screen.width && 1600 <= Screen.height))

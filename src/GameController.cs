@@ -335,9 +335,7 @@ public class GameController : MonoBehaviour {
 
 		// Returns true only when the thrower changes, so the caller can play the turn-change
 		// animation; on the very first call the previous player counts as player2.
-		bool playerChanged = previousPlayer.numPlayer != nextPlayer.numPlayer;
-
-		return playerChanged;
+		return previousPlayer.numPlayer != nextPlayer.numPlayer;
 	}
 		
 	/// <summary>
@@ -738,8 +736,7 @@ public class GameController : MonoBehaviour {
 	/// </summary>
 	public void DelayToCheckBalls(){
 		//if ball has exit from player area
-		bool checkingInvalidBalls = checkInvalidBalls ();
-		if (!checkingInvalidBalls) {
+		if (!checkInvalidBalls ()) {
 			checkNextTurn ();
 		} else {
 			// Leaves 3 seconds for the out-of-court message before the next turn is worked out.
@@ -874,7 +871,7 @@ public class GameController : MonoBehaviour {
 				//Set the computer
 				if (parameters.gameModeSelected == Parameters.GameMode.QUICK_MATCH || parameters.gameModeSelected == Parameters.GameMode.TOURNAMENT) {
 					// Random.Range with ints excludes the top value, so this gives 1 or 2.
-					whoIsAI = Mathf.FloorToInt (UnityEngine.Random.Range (1, 3));
+					whoIsAI = UnityEngine.Random.Range (1, 3);
 					SetPlayerAsAI (whoIsAI);
 				}
 				player1.setColor ("Red");
@@ -908,7 +905,7 @@ public class GameController : MonoBehaviour {
 				pTurn1 = player1.numPlayer;
 				pTurn2 = player2.numPlayer;
 				if (isTieBreak) {
-					playerTurn = Mathf.FloorToInt (UnityEngine.Random.Range (1, 3));
+					playerTurn = UnityEngine.Random.Range (1, 3);
 					player1.hasToThrowWhiteBall = player2.hasToThrowWhiteBall = false;
 					if (playerTurn == 1) {
 						nextPlayer = player1;

@@ -158,8 +158,8 @@ public class GameUIController : MonoBehaviour {
 
 		Image img = tournamentButtons[0].transform.FindChild("IconImage").GetComponent <Image>();
 		Image img2 = tournamentButtons[0].transform.FindChild("HighlightedImage").GetComponent <Image>();
-		img.sprite = Sprite.Create((Texture2D)languageManager.GetTexture("Loc.Continuar"), img.sprite.rect, new Vector2(0.5f,0.5f));
-		img2.sprite = Sprite.Create((Texture2D)languageManager.GetTexture("Loc.ContinuarSel"), img2.sprite.rect, new Vector2(0.5f,0.5f));
+		img.sprite = Sprite.Create(languageManager.GetTexture("Loc.Continuar"), img.sprite.rect, new Vector2(0.5f,0.5f));
+		img2.sprite = Sprite.Create(languageManager.GetTexture("Loc.ContinuarSel"), img2.sprite.rect, new Vector2(0.5f,0.5f));
 
 
 		// ---------- Resto -------------
@@ -536,13 +536,13 @@ public class GameUIController : MonoBehaviour {
 			
 			// The hard and soft sprites are localized textures rebuilt at the size of the current
 			// sprite. Medium uses a fixed resource with no language variant.
-			uiBalls [index].sprite = Sprite.Create((Texture2D)languageManager.GetTexture(path), 
+			uiBalls [index].sprite = Sprite.Create(languageManager.GetTexture(path), 
 				uiBalls [index].sprite.rect, new Vector2(0.5f,0.5f));
 			break;
 		case BocciaBall.BallType.SOFT:
 			path = (isRed ? "Loc.RojaBlandaCaja": "Loc.AzulBlandaCaja");
 			
-			uiBalls [index].sprite = Sprite.Create((Texture2D)languageManager.GetTexture(path), 
+			uiBalls [index].sprite = Sprite.Create(languageManager.GetTexture(path), 
 				uiBalls [index].sprite.rect, new Vector2(0.5f,0.5f));
 			break;
 		case BocciaBall.BallType.MEDIUM:
@@ -607,13 +607,13 @@ public class GameUIController : MonoBehaviour {
 				case BocciaBall.BallType.HARD:
 					path = "Loc.GrisDuraCaja"; // Se pone en gris la ui de la bola usada
 					gameCtrl.nextPlayer.hardBalls--;
-					uiBalls[i].sprite = Sprite.Create((Texture2D)languageManager.GetTexture(path), 
+					uiBalls[i].sprite = Sprite.Create(languageManager.GetTexture(path), 
 						uiBalls[i].sprite.rect, new Vector2(0.5f,0.5f));
 					break;
 				case BocciaBall.BallType.SOFT:
 					path = "Loc.GrisBlandaCaja"; // Se pone en gris la ui de la bola usada
 					gameCtrl.nextPlayer.softBalls--;
-					uiBalls[i].sprite = Sprite.Create((Texture2D)languageManager.GetTexture(path), 
+					uiBalls[i].sprite = Sprite.Create(languageManager.GetTexture(path), 
 						uiBalls[i].sprite.rect, new Vector2(0.5f,0.5f));
 					break;
 				case BocciaBall.BallType.MEDIUM:
@@ -740,13 +740,13 @@ public class GameUIController : MonoBehaviour {
 	public void setResultsFirstButtonTittle(string locText){
 		Image img = resultsButtons[0].transform.FindChild("IconImage").GetComponent <Image>();
 		Image img2 = resultsButtons[0].transform.FindChild("HighlightedImage").GetComponent <Image>();
-		img.sprite = Sprite.Create((Texture2D)languageManager.GetTexture(locText), img.sprite.rect, new Vector2(0.5f,0.5f));
-		img2.sprite = Sprite.Create((Texture2D)languageManager.GetTexture(locText + "Sel"), img2.sprite.rect, new Vector2(0.5f,0.5f));
+		img.sprite = Sprite.Create(languageManager.GetTexture(locText), img.sprite.rect, new Vector2(0.5f,0.5f));
+		img2.sprite = Sprite.Create(languageManager.GetTexture(locText + "Sel"), img2.sprite.rect, new Vector2(0.5f,0.5f));
 
 		img = resultsButtons[1].transform.FindChild("IconImage").GetComponent <Image>();
 		img2 = resultsButtons[1].transform.FindChild("HighlightedImage").GetComponent <Image>();
-		img.sprite = Sprite.Create((Texture2D)languageManager.GetTexture("Loc.Salir"), img.sprite.rect, new Vector2(0.5f,0.5f));
-		img2.sprite = Sprite.Create((Texture2D)languageManager.GetTexture("Loc.SalirSel"), img2.sprite.rect, new Vector2(0.5f,0.5f));
+		img.sprite = Sprite.Create(languageManager.GetTexture("Loc.Salir"), img.sprite.rect, new Vector2(0.5f,0.5f));
+		img2.sprite = Sprite.Create(languageManager.GetTexture("Loc.SalirSel"), img2.sprite.rect, new Vector2(0.5f,0.5f));
 	}
 
 	// ------- RESULTADOS legacy---------

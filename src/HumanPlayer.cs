@@ -43,7 +43,6 @@ public class HumanPlayer : Player {
 	void CalculateForce()
 	{
 		Vector3 initialPos = gameCtrl.whiteBall.transform.position;
-		float gravity = Physics.gravity.magnitude;
 
 		Vector3 vectPosWhite = new Vector3 (initialPos.x, 0.0f, initialPos.z);
 		Vector3 vectPosFinal = new Vector3(throwingBall.transform.position.x, 0.0f, throwingBall.transform.position.z);

@@ -33,10 +33,8 @@ public class LocalizationScript : MonoBehaviour {
         FileInfo f = new FileInfo("/" + rootPath + "/");
         f.Directory.Create();
 
-        string lang = String.Empty;
-
         // The file is always read from the English data regardless of the language chosen above.
-        lang = "en";
+        string lang = "en";
 
         using (StreamReader streamReader = new StreamReader("/" + this.rootPath + "/Language." + lang + ".resx"))
         {
@@ -60,9 +58,6 @@ public class LocalizationScript : MonoBehaviour {
             {
                 //Leemos la imagen que hay en esa sprite
                 byte[] byteArray = File.ReadAllBytes("/" + rootPath + "/" + lang + "/" + sprites[i].name + ".png");
-                Texture2D tex = new Texture2D(2, 2, TextureFormat.Alpha8, false);
-                tex.LoadImage(byteArray);
-
                 //La cargamos en memoria
                 sprites[i].LoadImage(byteArray);
             }

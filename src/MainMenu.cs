@@ -1447,7 +1447,7 @@ public class MainMenu : MonoBehaviour {
             {
                 // With exactly 7 chars the appended number is the char code of the last char
                 // itself, not reduced mod 10, so it can be two or three digits.
-                sum = (int)id[6];
+                sum = id[6];
             }
             aux += sum.ToString();
         }

@@ -6,14 +6,10 @@ namespace UnityEngine {
 
 	public class Texture : Object {}
 
-	public enum TextureFormat { Alpha8 = 1 }
-
 	public class Texture2D : Texture {
 		public Texture2D(int width, int height) {
 			name = "";
 		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) {}
 
 		public bool LoadImage(byte[] data) {
 			return true;
