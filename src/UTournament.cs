@@ -36,9 +36,9 @@ public class UTournament : MonoBehaviour {
 	/// is handed to the parent match, so later rounds animate that same label.
 	/// </summary>
 	public void Win(int winner){
-		bool isFather = fatherUT != null;
+		bool hasFather = fatherUT != null;
 		if (winner == 1) { //Ganador izquierda
-			if (isFather){
+			if (hasFather){
 				// This match feeds the parent's right slot only if it is the parent's botRightUT;
 				// otherwise it fills the left slot.
 				if (fatherUT.botRightUT == this){
@@ -62,7 +62,7 @@ public class UTournament : MonoBehaviour {
 			state = UTState.UPDATE_WINNER_LEFT;
 
 		} else {
-			if (isFather){
+			if (hasFather){
 				if (fatherUT.botRightUT == this){
 					fatherUT.rightName = rightName;
 				} else {
